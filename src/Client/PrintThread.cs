@@ -12,16 +12,11 @@ using Taldaria;
 using Taldaria.Misc;
 using Taldaria.Comm;
 using Taldaria.Device;
-using Common;
-using Taldaria.Interop;
 using Taldaria.Client;
 using Taldaria.Model;
 using Taldaria.Waimai.Model;
-using Taldaria.Waimai.View;
 using Taldaria.CustControls;
 using System.Drawing.Printing;
-using Excel = Microsoft.Office.Interop.Excel;
-using Taldaria.Throwable;
 
 namespace Taldaria.Waimai.Client
 {

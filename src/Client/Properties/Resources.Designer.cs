@@ -7,8 +7,6 @@ using Taldaria.Misc;
 using Taldaria.Comm;
 using Taldaria.CustControls;
 using Taldaria.Device;
-using Common;
-using Taldaria.Interop;
 using System.Reflection;
 using System.Resources;
 using Taldaria.Waimai.Client;

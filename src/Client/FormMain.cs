@@ -1,0 +1,263 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Windows.Forms;
+using Taldaria.Client;
+using Taldaria.Comm;
+using Taldaria.Misc;
+
+namespace Taldaria.Waimai.Client
+{
+    /// <summary>
+    /// 主窗口：菜单来自 sys_user_tran，每个交易在一个页签中打开。
+    /// </summary>
+    public class FormMain : Form
+    {
+        private MenuStrip _menu;
+        private TabControl _tabs;
+        private Timer _pingTimer;
+        private readonly Dictionary<string, ToolStripMenuItem> _tranMenus = new Dictionary<string, ToolStripMenuItem>();
+
+        /// <summary>
+        /// 对话框打开期间为 true，来电只记录不弹窗。
+        /// </summary>
+        public bool DialogRunning { get; set; }
+
+        public FormMain()
+        {
+            Text = Program.PROG_NAME + " " + Program.CLI_VERSION;
+            WindowState = FormWindowState.Maximized;
+            _tabs = new TabControl();
+            _tabs.Dock = DockStyle.Fill;
+            _tabs.MouseDoubleClick += new MouseEventHandler(_tabs_MouseDoubleClick);
+            _menu = new MenuStrip();
+            crtMenus();
+            Controls.Add(_tabs);
+            Controls.Add(_menu);
+            MainMenuStrip = _menu;
+            Load += new EventHandler(FormMain_Load);
+            FormClosed += new FormClosedEventHandler(FormMain_FormClosed);
+        }
+
+        private void crtMenus()
+        {
+            ToolStripMenuItem menuSys = new ToolStripMenuItem("系统");
+            menuSys.DropDownItems.Add("初始化", null, new EventHandler(menu_init_Click));
+            menuSys.DropDownItems.Add("打印设置", null, new EventHandler(menu_print_click));
+            menuSys.DropDownItems.Add("退出", null, new EventHandler(menu_exit_Click));
+            _menu.Items.Add(menuSys);
+
+            Dictionary<string, ToolStripMenuItem> tops = new Dictionary<string, ToolStripMenuItem>();
+            foreach (DataRow row in ClientCtx.DEFAULT.SysDataSet.Tables["sys_user_tran"].Rows)
+            {
+                string menu = row["menu"].ToString();
+                ToolStripMenuItem top;
+                if (!tops.TryGetValue(menu, out top))
+                {
+                    top = new ToolStripMenuItem(menu);
+                    tops[menu] = top;
+                    _menu.Items.Add(top);
+                }
+                ToolStripMenuItem item = new ToolStripMenuItem(row["tran_name"].ToString());
+                item.Tag = row["tran_code"];
+                item.Click += new EventHandler(menu_tran_Click);
+                top.DropDownItems.Add(item);
+                _tranMenus[(string)row["tran_code"]] = item;
+            }
+        }
+
+        private void FormMain_Load(object sender, EventArgs e)
+        {
+            ClientConfig cfg = ClientConfig.DEFAULT;
+            TrForm3.bDefChildOut = cfg.getConfig(ClientConfig.CFG_LINES_GRID_OUT).Equals("true")
+                ? TripleBool.TR_BOOL_TRUE : TripleBool.TR_BOOL_FALSE;
+            RefreshDeliver();
+            PrintThread.DEFAULT.Start();
+            if (cfg.getConfig(ClientConfig.CFG_KEEP_ALIVE).Equals("true"))
+            {
+                _pingTimer = new Timer();
+                _pingTimer.Interval = ClientConfig.DFT_PING_TIMER;
+                _pingTimer.Tick += new EventHandler(_pingTimer_Tick);
+                _pingTimer.Start();
+            }
+            if (!cfg.getConfig(ClientConfig.CFG_SHOW_INIT_FORM).Equals("false"))
+            {
+                menu_init_Click(this, EventArgs.Empty);
+            }
+        }
+
+        private void FormMain_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            PrintThread.DEFAULT.Stop();
+        }
+
+        private void _pingTimer_Tick(object sender, EventArgs e)
+        {
+            try
+            {
+                ClientCtx.DEFAULT.CliComm.callTran(new TrPackage("system", "ping"));
+            }
+            catch (Exception ex)
+            {
+                Exp.Log("ping: " + ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// 双击页签关闭该页。
+        /// </summary>
+        private void _tabs_MouseDoubleClick(object sender, MouseEventArgs e)
+        {
+            for (int i = 0; i < _tabs.TabPages.Count; i++)
+            {
+                if (_tabs.GetTabRect(i).Contains(e.Location))
+                {
+                    TabPage page = _tabs.TabPages[i];
+                    ((TrFormBase)page.Controls[0]).CloseForm();
+                    _tabs.TabPages.Remove(page);
+                    page.Dispose();
+                    return;
+                }
+            }
+        }
+
+        private void addPage(string key, TrFormBase form)
+        {
+            TabPage page = new TabPage(form.TranName);
+            page.Name = key;
+            form.Dock = DockStyle.Fill;
+            page.Controls.Add(form);
+            _tabs.TabPages.Add(page);
+            _tabs.SelectedTab = page;
+        }
+
+        /// <summary>
+        /// 打开交易：已打开的页签提到前面，否则调用 init，按 form_class 创建窗体。
+        /// </summary>
+        public TrFormBase OpenTran(string code)
+        {
+            if (_tabs.TabPages.ContainsKey(code))
+            {
+                _tabs.SelectedTab = _tabs.TabPages[code];
+                return (TrFormBase)_tabs.SelectedTab.Controls[0];
+            }
+            DataRow[] rows = ClientCtx.DEFAULT.SysDataSet.Tables["sys_user_tran"].Select("tran_code = '" + code + "'");
+            Exp.assertTrue(rows.Length > 0, string.Format("没有交易[{0}]的权限", code));
+            TrPackage r = ClientCtx.DEFAULT.CliComm.callTran(new TrPackage(code, "init"));
+            DataSet fmt = (DataSet)r.getObject("fmt");
+            string formClass = rows[0]["form_class"].ToString();
+            Type type;
+            if (formClass.Length > 0)
+            {
+                type = Type.GetType("Taldaria.Waimai.Client." + formClass);
+                Exp.assertNotNull(type, string.Format("找不到窗体类[{0}]", formClass));
+            }
+            else
+            {
+                type = fmt.Tables["tbinfo"].Select("tbl_type = 'child'").Length > 0 ? typeof(TrForm3) : typeof(TrForm2);
+            }
+            TrForm0 form = (TrForm0)Activator.CreateInstance(type);
+            form.MainForm = this;
+            form.TranCode = code;
+            form.TranName = rows[0]["tran_name"].ToString();
+            form.Init(r.TranDataSet, fmt);
+            form.ShowForm();
+            addPage(code, form);
+            return form;
+        }
+
+        private void openTranMsg(string code)
+        {
+            try
+            {
+                OpenTran(code);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "错误");
+            }
+        }
+
+        private void menu_tran_Click(object sender, EventArgs e)
+        {
+            openTranMsg((string)((ToolStripItem)sender).Tag);
+        }
+
+        private void menu_init_Click(object sender, EventArgs e)
+        {
+            if (_tabs.TabPages.ContainsKey("init"))
+            {
+                _tabs.SelectedTab = _tabs.TabPages["init"];
+                return;
+            }
+            TrFormInit form = new TrFormInit();
+            form.MainForm = this;
+            form.ShowForm();
+            addPage("init", form);
+        }
+
+        private void menu_exit_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
+        /// <summary>
+        /// 送餐员菜单随 opt_deliver 启用。
+        /// </summary>
+        public void RefreshDeliver()
+        {
+            bool deliver = ClientCtx.DEFAULT.PropSysInfo["opt_deliver"].Equals("true");
+            ToolStripMenuItem item;
+            if (_tranMenus.TryGetValue("employee", out item))
+            {
+                item.Enabled = deliver;
+            }
+        }
+
+        public void menu_unit_Click(object sender, EventArgs e)
+        {
+            openTranMsg("unit");
+        }
+
+        public void menu_food_type_click(object sender, EventArgs e)
+        {
+            openTranMsg("food_type");
+        }
+
+        public void menu_food_menu_Click(object sender, EventArgs e)
+        {
+            openTranMsg("menu_item");
+        }
+
+        public void menu_comm_rmk_click(object sender, EventArgs e)
+        {
+            openTranMsg("remark");
+        }
+
+        public void menu_custtype_click(object sender, EventArgs e)
+        {
+            openTranMsg("cust_type");
+        }
+
+        public void menu_cust_region_Click(object sender, EventArgs e)
+        {
+            openTranMsg("cust_region");
+        }
+
+        public void menu_order_rsc_Click(object sender, EventArgs e)
+        {
+            openTranMsg("order_rsc");
+        }
+
+        public void menu_employee_Click(object sender, EventArgs e)
+        {
+            openTranMsg("employee");
+        }
+
+        public void menu_print_click(object sender, EventArgs e)
+        {
+            // 打印设置窗口随打印功能一起加入。
+            MessageBox.Show("打印设置尚未加入本版本", "提示");
+        }
+    }
+}

@@ -1,0 +1,157 @@
+using System;
+using System.Data;
+using System.Windows.Forms;
+
+namespace Taldaria.Client
+{
+    /// <summary>
+    /// A DataGridView whose columns come from the format: the shown fields of the table in
+    /// order, captions from fldinfo, a list column for a field with a selection, and the
+    /// "&lt;field&gt;.text" column in place of a code that travels with its name.
+    /// </summary>
+    public class TrGrid
+    {
+        protected TrBindingSrc _src;
+
+        public DataGridView InnerGrid { get; private set; }
+
+        public virtual void Init(TrBindingSrc src, DataSet fmt)
+        {
+            _src = src;
+            InnerGrid = new DataGridView();
+            InnerGrid.AutoGenerateColumns = false;
+            InnerGrid.AllowUserToAddRows = false;
+            InnerGrid.AllowUserToDeleteRows = false;
+            InnerGrid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+            InnerGrid.Dock = DockStyle.Fill;
+
+            DataTable tb = getTable(src);
+            foreach (string field in getFields(tb, fmt))
+            {
+                InnerGrid.Columns.Add(crtColumn(tb, fmt, field));
+            }
+            InnerGrid.DataSource = src;
+            src.EditModeChanged += new EventHandler(src_EditModeChanged);
+            src_EditModeChanged(src, EventArgs.Empty);
+        }
+
+        private void src_EditModeChanged(object sender, EventArgs e)
+        {
+            InnerGrid.ReadOnly = !_src.Editable;
+        }
+
+        public static DataTable getTable(BindingSource src)
+        {
+            object ds = src.DataSource;
+            if (ds is DataView)
+            {
+                return ((DataView)ds).Table;
+            }
+            if (ds is DataSet)
+            {
+                return ((DataSet)ds).Tables[src.DataMember];
+            }
+            return (DataTable)ds;
+        }
+
+        /// <summary>
+        /// The tbinfo visible list of the table, or all its columns when it has none.
+        /// </summary>
+        public static string[] getFields(DataTable tb, DataSet fmt)
+        {
+            if (fmt != null && fmt.Tables.Contains("tbinfo"))
+            {
+                foreach (DataRow row in fmt.Tables["tbinfo"].Rows)
+                {
+                    if (tb.TableName.Equals(row["table"]) && row["visible"].ToString().Length > 0)
+                    {
+                        return row["visible"].ToString().Split(',');
+                    }
+                }
+            }
+            System.Collections.Generic.List<string> fields = new System.Collections.Generic.List<string>();
+            foreach (DataColumn col in tb.Columns)
+            {
+                if (!col.ColumnName.EndsWith(".text"))
+                {
+                    fields.Add(col.ColumnName);
+                }
+            }
+            return fields.ToArray();
+        }
+
+        public static DataRow getFldInfo(DataSet fmt, string table, string field)
+        {
+            if (fmt == null || !fmt.Tables.Contains("fldinfo"))
+            {
+                return null;
+            }
+            foreach (DataRow row in fmt.Tables["fldinfo"].Rows)
+            {
+                if (table.Equals(row["table"]) && field.Equals(row["field"]))
+                {
+                    return row;
+                }
+            }
+            return null;
+        }
+
+        private static DataGridViewColumn crtColumn(DataTable tb, DataSet fmt, string field)
+        {
+            DataRow info = getFldInfo(fmt, tb.TableName, field);
+            string sel = info == null ? "" : info["sel"].ToString();
+            DataColumn dc = tb.Columns[field];
+            DataGridViewColumn col;
+            if (sel.Length > 0 && fmt.Tables.Contains(sel) && dc != null)
+            {
+                DataGridViewComboBoxColumn combo = new DataGridViewComboBoxColumn();
+                combo.DataSource = crtSelTable(fmt.Tables[sel], dc.DataType);
+                combo.ValueMember = "item_code";
+                combo.DisplayMember = "item_name";
+                combo.DisplayStyle = DataGridViewComboBoxDisplayStyle.Nothing;
+                col = combo;
+                col.DataPropertyName = field;
+            }
+            else if (dc != null && dc.DataType == typeof(bool))
+            {
+                col = new DataGridViewCheckBoxColumn();
+                col.DataPropertyName = field;
+            }
+            else
+            {
+                col = new DataGridViewTextBoxColumn();
+                if (tb.Columns.Contains(field + ".text"))
+                {
+                    col.DataPropertyName = field + ".text";
+                    col.ReadOnly = true;
+                }
+                else
+                {
+                    col.DataPropertyName = field;
+                }
+            }
+            col.Name = field;
+            col.HeaderText = info == null ? field : info["caption"].ToString();
+            return col;
+        }
+
+        /// <summary>
+        /// A selection's codes are text; a list column needs them in the type of its field.
+        /// </summary>
+        private static DataTable crtSelTable(DataTable sel, Type type)
+        {
+            if (type == typeof(string))
+            {
+                return sel;
+            }
+            DataTable tb = new DataTable(sel.TableName);
+            tb.Columns.Add("item_code", type);
+            tb.Columns.Add("item_name", typeof(string));
+            foreach (DataRow row in sel.Rows)
+            {
+                tb.Rows.Add(Convert.ChangeType(row["item_code"], type), row["item_name"]);
+            }
+            return tb;
+        }
+    }
+}

@@ -1,0 +1,96 @@
+// Part of the stand-in for the application server: the "system" transaction.
+using System;
+using System.Data;
+using Taldaria.Comm;
+
+namespace WaimaiServer
+{
+    /// <summary>
+    /// Login, the data a client loads after login, options and table lookups.
+    /// </summary>
+    public class SystemTran
+    {
+        private Store _store;
+
+        public SystemTran(Store store)
+        {
+            _store = store;
+        }
+
+        public void Register(Server srv)
+        {
+            srv.Handlers["system/login"] = Login;
+            srv.Handlers["system/cli_init"] = CliInit;
+            srv.Handlers["system/set_option"] = SetOption;
+            srv.Handlers["system/get_model"] = GetModel;
+            srv.Handlers["system/key_lookup"] = KeyLookup;
+            srv.Handlers["system/ping"] = (ses, req, rep) => { };
+        }
+
+        private void Login(Session ses, TrPackage req, TrPackage rep)
+        {
+            DataRow u = _store.Table("sys_user").Rows.Find(req.getObject("user_code") ?? "");
+            if (u == null || u["password"].ToString() != (string)req.getObject("password"))
+            {
+                throw new Exception("用户名或密码错误");
+            }
+            ses.User = (string)u["user_code"];
+            rep.addObject("user_name", u["user_name"].ToString());
+        }
+
+        private void CliInit(Session ses, TrPackage req, TrPackage rep)
+        {
+            DataTable called = _store.Table("called");
+            rep.TranDataSet.Tables.Add(Store.Copy(called, called.Select("", "call_time DESC, call_id DESC")));
+            DataTable sel = _store.Table("sys_selection");
+            rep.TranDataSet.Tables.Add(Store.Copy(sel, sel.Select()));
+            DataTable tran = _store.Table("sys_user_tran");
+            rep.TranDataSet.Tables.Add(Store.Copy(tran, tran.Select("", "ord")));
+
+            DataTable info = new DataTable("sysInfo");
+            info.Columns.Add("opt_code");
+            info.Columns.Add("opt_value");
+            foreach (DataRow r in _store.Table("sys_option").Select())
+            {
+                info.Rows.Add(r["opt_code"], r["opt_value"]);
+            }
+            DataRow u = _store.Table("sys_user").Rows.Find(ses.User);
+            info.Rows.Add("is_admin", u["is_admin"].Equals(true) ? "true" : "false");
+            rep.TranDataSet.Tables.Add(info);
+        }
+
+        private void SetOption(Session ses, TrPackage req, TrPackage rep)
+        {
+            DataTable opt = _store.Table("sys_option");
+            string code = (string)req.getObject("opt_code");
+            DataRow r = opt.Rows.Find(code);
+            if (r == null)
+            {
+                r = opt.Rows.Add(code);
+            }
+            r["opt_value"] = req.getObject("opt_value");
+            _store.Save();
+        }
+
+        private void GetModel(Session ses, TrPackage req, TrPackage rep)
+        {
+            rep.TranDataSet.Tables.Add(_store.Table((string)req.getObject("table")).Clone());
+        }
+
+        private void KeyLookup(Session ses, TrPackage req, TrPackage rep)
+        {
+            DataTable t = _store.Table((string)req.getObject("table"));
+            string key = (string)req.getObject("key");
+            string value = (string)req.getObject("value");
+            DataTable c = t.Clone();
+            foreach (DataRow r in t.Select())
+            {
+                if (string.IsNullOrEmpty(value) || r[key].ToString() == value)
+                {
+                    c.ImportRow(r);
+                }
+            }
+            rep.TranDataSet.Tables.Add(c);
+        }
+    }
+}
