@@ -26,6 +26,7 @@ namespace Taldaria.Waimai.Client
         public FormMain()
         {
             Text = Program.PROG_NAME + " " + Program.CLI_VERSION;
+            Size = Screen.PrimaryScreen.WorkingArea.Size;
             WindowState = FormWindowState.Maximized;
             _tabs = new TabControl();
             _tabs.Dock = DockStyle.Fill;

@@ -164,7 +164,7 @@ namespace WaimaiServer
                 }
                 else
                 {
-                    if (keyCol.DataType == typeof(int) && (key is DBNull || key.Equals(0)))
+                    if (keyCol.DataType == typeof(int) && (key is DBNull || (int)key <= 0))
                     {
                         key = NextKey(main, keyCol);
                     }

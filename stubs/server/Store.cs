@@ -18,7 +18,7 @@ namespace WaimaiServer
         public Store(string dataDir)
         {
             _dataDir = dataDir;
-            string dir = Path.Combine(Path.GetDirectoryName(typeof(Store).Assembly.Location), "data");
+            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
             Ds.ReadXmlSchema(Path.Combine(dir, "schema.xsd"));
             string file = Path.Combine(dataDir, "data.xml");
             Ds.ReadXml(File.Exists(file) ? file : Path.Combine(dir, "seed.xml"), XmlReadMode.IgnoreSchema);

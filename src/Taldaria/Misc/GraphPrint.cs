@@ -64,6 +64,7 @@ namespace Taldaria.Misc
             Graphics g = e.Graphics;
             // 以磅为单位，文字画成路径：Mono 的 DrawString 不随页面单位换算
             g.PageUnit = GraphicsUnit.Point;
+            g.SmoothingMode = SmoothingMode.AntiAlias;
             RectangleF m = new RectangleF(e.MarginBounds.X * 0.72f, e.MarginBounds.Y * 0.72f,
                 e.MarginBounds.Width * 0.72f, e.MarginBounds.Height * 0.72f);
             float lh = _font.GetHeight(g) + _lineDist;

@@ -4,7 +4,7 @@ using System.IO;
 namespace Taldaria.Misc
 {
     /// <summary>
-    /// Write-only stream to a character printer port, opened as a file for appending.
+    /// Write-only stream to a character printer port, opened as a file; a plain file is appended to.
     /// </summary>
     public class PortStream : Stream
     {
@@ -12,7 +12,12 @@ namespace Taldaria.Misc
 
         public PortStream(string portName)
         {
-            _file = new FileStream(portName, FileMode.Append, FileAccess.Write);
+            // 设备（串口、pty）不能定位，只有普通文件才追加到末尾
+            _file = new FileStream(portName, FileMode.OpenOrCreate, FileAccess.Write);
+            if (_file.CanSeek)
+            {
+                _file.Seek(0, SeekOrigin.End);
+            }
         }
 
         public override bool CanRead
