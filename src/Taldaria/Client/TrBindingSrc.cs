@@ -1,5 +1,7 @@
 using System;
+using System.Data;
 using System.Windows.Forms;
+using Taldaria.Misc;
 
 namespace Taldaria.Client
 {
@@ -36,6 +38,32 @@ namespace Taldaria.Client
         public bool Editable
         {
             get { return _freeEdit || _allowEdit || !_readOnly; }
+        }
+
+        /// <summary>
+        /// Mono's DataView keeps the row of AddNew pending past EndEdit and its grid shows it
+        /// twice, so the new row, with typed defaults, goes straight into the table and becomes
+        /// the current one.
+        /// </summary>
+        public override object AddNew()
+        {
+            DataView view = List as DataView;
+            if (view == null)
+            {
+                return base.AddNew();
+            }
+            DataRow row = view.Table.NewRow();
+            DataFuns.InitDataRow(row);
+            view.Table.Rows.Add(row);
+            for (int i = 0; i < view.Count; i++)
+            {
+                if (view[i].Row == row)
+                {
+                    Position = i;
+                    return view[i];
+                }
+            }
+            return null;
         }
 
         public override bool AllowRemove

@@ -131,8 +131,7 @@ namespace Taldaria.Client
         {
             TrBindingSrc src = BindingSrcs[MainTable];
             src.ReadOnly = false;
-            DataRowView rv = (DataRowView)src.AddNew();
-            DataFuns.InitDataRow(rv.Row);
+            src.AddNew();
             src.EndEdit();
         }
 

@@ -20,7 +20,6 @@ namespace Taldaria.Client
             _src = src;
             InnerGrid = new DataGridView();
             InnerGrid.AutoGenerateColumns = false;
-            InnerGrid.AllowUserToAddRows = false;
             InnerGrid.AllowUserToDeleteRows = false;
             InnerGrid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             InnerGrid.Dock = DockStyle.Fill;
@@ -31,6 +30,8 @@ namespace Taldaria.Client
                 InnerGrid.Columns.Add(crtColumn(tb, fmt, field));
             }
             InnerGrid.DataSource = src;
+            InnerGrid.CellFormatting += new DataGridViewCellFormattingEventHandler(InnerGrid_CellFormatting);
+            InnerGrid.CellValueChanged += new DataGridViewCellEventHandler(InnerGrid_CellValueChanged);
             src.EditModeChanged += new EventHandler(src_EditModeChanged);
             src_EditModeChanged(src, EventArgs.Empty);
         }
@@ -38,6 +39,54 @@ namespace Taldaria.Client
         private void src_EditModeChanged(object sender, EventArgs e)
         {
             InnerGrid.ReadOnly = !_src.Editable;
+            // Mono turns the new-row line back on with editing; rows are added by 新增 only.
+            InnerGrid.AllowUserToAddRows = false;
+        }
+
+        /// <summary>
+        /// Mono's list cell neither shows the name of a code nor stores the code of a chosen
+        /// name: both are done here from the selection.
+        /// </summary>
+        private DataTable selOf(int column)
+        {
+            DataGridViewComboBoxColumn col = InnerGrid.Columns[column] as DataGridViewComboBoxColumn;
+            return col == null ? null : (DataTable)col.DataSource;
+        }
+
+        private void InnerGrid_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
+        {
+            DataTable sel = selOf(e.ColumnIndex);
+            if (sel == null)
+            {
+                return;
+            }
+            foreach (DataRow row in sel.Rows)
+            {
+                if (row["item_code"].Equals(e.Value))
+                {
+                    e.Value = row["item_name"];
+                    e.FormattingApplied = true;
+                    return;
+                }
+            }
+        }
+
+        private void InnerGrid_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        {
+            DataTable sel = e.RowIndex < 0 ? null : selOf(e.ColumnIndex);
+            if (sel == null)
+            {
+                return;
+            }
+            DataGridViewCell cell = InnerGrid[e.ColumnIndex, e.RowIndex];
+            foreach (DataRow row in sel.Rows)
+            {
+                if (row["item_name"].Equals(cell.Value) && !row["item_code"].Equals(cell.Value))
+                {
+                    cell.Value = row["item_code"];
+                    return;
+                }
+            }
         }
 
         public static DataTable getTable(BindingSource src)
