@@ -213,6 +213,35 @@ namespace Taldaria.Waimai.Client
             {
                 item.Enabled = deliver;
             }
+            if (_tabs.TabPages.ContainsKey("out_order"))
+            {
+                ((TrForm2)_tabs.TabPages["out_order"].Controls[0]).ToolFuns.getCommand("deliver").Button.Visible = deliver;
+            }
+        }
+
+        /// <summary>
+        /// 来电窗口，可新建订单或查看该客户当天的订单。
+        /// </summary>
+        public void ShowCallForm(DataRow called)
+        {
+            FormCall form = new FormCall(called);
+            DialogResult r = form.ShowDialog(this);
+            form.Dispose();
+            try
+            {
+                if (r == DialogResult.Yes)
+                {
+                    ((TrFormOrderOut)OpenTran("out_order")).procCallInsert((string)called["phone"]);
+                }
+                else if (r == DialogResult.No)
+                {
+                    ((TrFormOrderOut)OpenTran("out_order")).procOpenByCust((int)called["cust_id"], (DateTime)called["call_time"]);
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "错误");
+            }
         }
 
         public void menu_unit_Click(object sender, EventArgs e)
@@ -257,8 +286,9 @@ namespace Taldaria.Waimai.Client
 
         public void menu_print_click(object sender, EventArgs e)
         {
-            // 打印设置窗口随打印功能一起加入。
-            MessageBox.Show("打印设置尚未加入本版本", "提示");
+            FormPrtSetup form = new FormPrtSetup();
+            form.ShowDialog(this);
+            form.Dispose();
         }
     }
 }

@@ -11,6 +11,7 @@ using Taldaria.Comm;
 using Taldaria.Misc;
 using Taldaria.CustControls;
 using Taldaria.Client;
+using Taldaria.Waimai.Model;
 
 namespace Taldaria.Waimai.Client
 {
@@ -138,7 +139,7 @@ namespace Taldaria.Waimai.Client
 
 						DataRowView rowView = (DataRowView)bindSrcOut.Current;
 						// Only orders still in the initial status can be edited in the dialog.
-						if ((int)rowView["status"] != (int)OrderStatus.OS_INIT)
+						if ((int)rowView["status"] != (int)SEL_out_order_status.INIT)
 							throw new Exp("单据不在[初始]状态，不能修改");
 
 						bindSrcItem._allowRemove = true;
@@ -416,7 +417,7 @@ namespace Taldaria.Waimai.Client
 				throw new Exp("请选择要打印的记录");
 			DataRowView rowView=(DataRowView)bindSrc.Current;
 			// Orders below the audited status are rejected before any printing or preview.
-			if((int)rowView["status"]<(int)OrderStatus.OS_AUDIT)
+			if((int)rowView["status"]<(int)SEL_out_order_status.PROV)
 				throw new Exp("单据在[审核｜关闭]状态，不能打印");
 			switch(CurrentFun)
 			{

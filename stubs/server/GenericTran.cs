@@ -121,7 +121,7 @@ namespace WaimaiServer
             }
         }
 
-        private static DataRow[] ChildRows(DataTable t, string keyCol, string key)
+        public static DataRow[] ChildRows(DataTable t, string keyCol, string key)
         {
             List<DataRow> l = new List<DataRow>();
             foreach (DataRow r in t.Select())
@@ -193,7 +193,7 @@ namespace WaimaiServer
             rep.TranDataSet.Tables.Add(res);
         }
 
-        private static int NextKey(DataTable t, DataColumn keyCol)
+        public static int NextKey(DataTable t, DataColumn keyCol)
         {
             int max = 0;
             foreach (DataRow r in t.Select())

@@ -36,6 +36,7 @@ namespace WaimaiServer
             _store = new Store(dataDir);
             new SystemTran(_store).Register(this);
             new GenericTran(_store).Register(this);
+            new OrderTran(_store).Register(this);
         }
 
         public int Start(int port)

@@ -74,7 +74,11 @@ namespace WaimaiServer
 
         private void GetModel(Session ses, TrPackage req, TrPackage rep)
         {
-            rep.TranDataSet.Tables.Add(_store.Table((string)req.getObject("table")).Clone());
+            // out_order_prt: 打印样本，与 out_order 同列
+            string name = (string)req.getObject("table");
+            DataTable t = _store.Table(name == "out_order_prt" ? "out_order" : name).Clone();
+            t.TableName = name;
+            rep.TranDataSet.Tables.Add(t);
         }
 
         private void KeyLookup(Session ses, TrPackage req, TrPackage rep)

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Linq;
 using System.Windows.Forms;
 using Taldaria.Client;
 using Taldaria.Comm;
@@ -29,28 +28,6 @@ namespace Client.Tests
             return null;
         }
 
-        /// <summary>
-        /// Answers the next message box with the given button, from the modal loop's own timer.
-        /// </summary>
-        private static void answer(DialogResult result)
-        {
-            Timer t = new Timer();
-            t.Interval = 200;
-            t.Tick += (s, e) =>
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
-                {
-                    if (f.Modal)
-                    {
-                        t.Stop();
-                        f.DialogResult = result;
-                        return;
-                    }
-                }
-            };
-            t.Start();
-        }
-
         [Fact]
         public void OptionHandlersStoreTheirValues()
         {
@@ -63,11 +40,11 @@ namespace Client.Tests
             Assert.Equal("2", serverOption("opt_iomode"));
 
             CheckBox deliver = Priv.Get<CheckBox>(page, "_chkDeliver");
-            answer(DialogResult.Cancel);
+            Dialogs.Answer(DialogResult.Cancel);
             deliver.Checked = true;
             Assert.False(deliver.Checked);
             Assert.Equal("false", serverOption("opt_deliver"));
-            answer(DialogResult.OK);
+            Dialogs.Answer(DialogResult.OK);
             deliver.Checked = true;
             Assert.Equal("true", serverOption("opt_deliver"));
             Assert.True(Priv.Get<Button>(page, "_btnDeliver").Enabled);

@@ -16,6 +16,11 @@ namespace Taldaria.Client
     {
         protected TrToolBar _toolFuns;
 
+        public TrToolBar ToolFuns
+        {
+            get { return _toolFuns; }
+        }
+
         public string CurrentFun { get; set; }
 
         public string MainTable { get; private set; }
