@@ -93,6 +93,7 @@ namespace Taldaria.Waimai.Client
             _gridMenu = new TrGrid();
             _gridMenu.Init(_srcMenu, parent.DsFmt);
             _gridMenu.InnerGrid.Columns.Add(crtButtonColumn("添加"));
+            _gridMenu.InnerGrid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             _gridMenu.InnerGrid.CellClick += new DataGridViewCellEventHandler(_gridMenu_CellClick);
             _gridMenu.InnerGrid.CellDoubleClick += new DataGridViewCellEventHandler(_gridMenu_CellDoubleClick);
             _spCnt.Panel1.Controls.Add(_gridMenu.InnerGrid);
@@ -113,6 +114,7 @@ namespace Taldaria.Waimai.Client
             DataGridViewButtonColumn btnDel = crtButtonColumn("删除");
             btnDel.CellTemplate = new BtnDelCell();
             _gridItems.InnerGrid.Columns.Add(btnDel);
+            _gridItems.InnerGrid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             _gridItems.InnerGrid.CellClick += new DataGridViewCellEventHandler(_gridItems_CellClick);
             _gridItems.InnerGrid.CellEndEdit += new DataGridViewCellEventHandler(_gridItems_CellEndEdit);
 

@@ -248,6 +248,11 @@ namespace WaimaiServer
             }
             int id = GenericTran.NextKey(t, t.PrimaryKey[0]);
             t.Rows.Add(id, c["cust_id"], addr, rows.Length == 0 ? 1 : 0);
+            if (rows.Length == 0)
+            {
+                // 默认地址也显示在客户资料里
+                c["address"] = addr;
+            }
             return id;
         }
 
