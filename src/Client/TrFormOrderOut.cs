@@ -543,7 +543,7 @@ namespace Taldaria.Waimai.Client
 				case "graph":
 				{
 					string doc=getPrintDoc("out_order2.fmt",bLine);				
-					GraphPrint graphPrt=ClientConfig.DEFAULT.getGraphPrt();
+					GraphPrint graphPrt=ClientConfig.DEFAULT.getGraphPrt2();
 					graphPrt.setPrtText(doc);
 					PrintPreviewDialog pdlg=new PrintPreviewDialog();
 					pdlg.Document=graphPrt;

@@ -16,15 +16,6 @@ namespace Client.Tests
 
         public OrderTests(ServerFixture fx)
         {
-            TrPackage pk = new TrPackage("menu_item", "save");
-            DataTable tb = ModelCashe.DEFAULT.newTable("menu_item");
-            if (comm.callTran(keyLookup("menu_item", "item_code", "f1")).TranDataSet.Tables[0].Rows.Count == 0)
-            {
-                tb.Rows.Add("f1", "Fish", "", "", 12.5m);
-                tb.Rows.Add("s1", "Soup", "", "", 4m);
-                pk.TranDataSet.Tables.Add(tb);
-                comm.callTran(pk);
-            }
         }
 
         private static TrPackage keyLookup(string table, string key, string value)

@@ -1,5 +1,6 @@
 extern alias server;
 using System;
+using System.Data;
 using System.IO;
 using System.Reflection;
 using Taldaria.Client;
@@ -26,6 +27,14 @@ namespace Client.Tests
             Port = Server.Start(0);
             ClientCtx.DEFAULT.CliComm = Login("admin", "admin");
             typeof(FormMain).Assembly.GetType("Taldaria.Waimai.Client.Program").GetMethod("Init", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+
+            // Two dishes for the order and print tests.
+            DataTable menu = ModelCashe.DEFAULT.newTable("menu_item");
+            menu.Rows.Add("f1", "Fish", "", "", 12.5m);
+            menu.Rows.Add("s1", "Soup", "", "", 4m);
+            TrPackage pk = new TrPackage("menu_item", "save");
+            pk.TranDataSet.Tables.Add(menu);
+            ClientCtx.DEFAULT.CliComm.callTran(pk);
         }
 
         public CliComm Login(string user, string password)
