@@ -4,6 +4,8 @@ using System.Data;
 using System.Windows.Forms;
 using Taldaria.Client;
 using Taldaria.Comm;
+using Taldaria.Device;
+using Taldaria.HardBridge;
 using Taldaria.Misc;
 
 namespace Taldaria.Waimai.Client
@@ -37,6 +39,10 @@ namespace Taldaria.Waimai.Client
             Controls.Add(_menu);
             MainMenuStrip = _menu;
             Load += new EventHandler(FormMain_Load);
+            ModemMng.DEFAULT.PhoneIn += new EventHandler<PropChangeArgs>(device_PhoneIn);
+            FixPhoneMng.DEFAULT.PhoneIn += new EventHandler<PropChangeArgs>(device_PhoneIn);
+            CallDevMng.DEFAULT.PhoneIn += new EventHandler<PropChangeArgs>(device_PhoneIn);
+            AppServer.DEFAULT.PhoneIn += new EventHandler<PropChangeArgs>(device_PhoneIn);
             FormClosed += new FormClosedEventHandler(FormMain_FormClosed);
         }
 
@@ -45,6 +51,7 @@ namespace Taldaria.Waimai.Client
             ToolStripMenuItem menuSys = new ToolStripMenuItem("系统");
             menuSys.DropDownItems.Add("初始化", null, new EventHandler(menu_init_Click));
             menuSys.DropDownItems.Add("打印设置", null, new EventHandler(menu_print_click));
+            menuSys.DropDownItems.Add("来电设置", null, new EventHandler(menu_callset_Click));
             menuSys.DropDownItems.Add("退出", null, new EventHandler(menu_exit_Click));
             _menu.Items.Add(menuSys);
 
@@ -89,7 +96,50 @@ namespace Taldaria.Waimai.Client
 
         private void FormMain_FormClosed(object sender, FormClosedEventArgs e)
         {
+            ModemMng.DEFAULT.PhoneIn -= new EventHandler<PropChangeArgs>(device_PhoneIn);
+            FixPhoneMng.DEFAULT.PhoneIn -= new EventHandler<PropChangeArgs>(device_PhoneIn);
+            CallDevMng.DEFAULT.PhoneIn -= new EventHandler<PropChangeArgs>(device_PhoneIn);
+            AppServer.DEFAULT.PhoneIn -= new EventHandler<PropChangeArgs>(device_PhoneIn);
             PrintThread.DEFAULT.Stop();
+        }
+
+        /// <summary>
+        /// 设备线程上的来电号码，包成 PhoneMsg 交给界面线程。
+        /// </summary>
+        private void device_PhoneIn(object sender, PropChangeArgs e)
+        {
+            PhoneMsg msg = new PhoneMsg();
+            msg._args = e;
+            BeginInvoke(new Action<PhoneMsg>(procPhoneMsg), msg);
+        }
+
+        /// <summary>
+        /// 记录来电 (called/call_in)；没有对话框打开时弹出来电窗口。
+        /// </summary>
+        public void procPhoneMsg(PhoneMsg msg)
+        {
+            try
+            {
+                TrPackage pk = new TrPackage("called", "call_in");
+                pk.addObject("phone", msg._args.Phone);
+                pk.addObject("line", msg._args.Line);
+                DataRow row = ClientCtx.DEFAULT.CliComm.callTran(pk).TranDataSet.Tables["called"].Rows[0];
+                if (!DialogRunning)
+                {
+                    ShowCallForm(row);
+                }
+            }
+            catch (Exception ex)
+            {
+                Exp.Log("来电：" + ex.Message);
+            }
+        }
+
+        private void menu_callset_Click(object sender, EventArgs e)
+        {
+            FormCallSet form = new FormCallSet();
+            form.ShowDialog(this);
+            form.Dispose();
         }
 
         private void _pingTimer_Tick(object sender, EventArgs e)

@@ -37,6 +37,7 @@ namespace WaimaiServer
             new SystemTran(_store).Register(this);
             new GenericTran(_store).Register(this);
             new OrderTran(_store).Register(this);
+            new InvTran(_store).Register(this);
         }
 
         public int Start(int port)
