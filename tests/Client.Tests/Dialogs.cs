@@ -33,7 +33,7 @@ namespace Client.Tests
 
         public static object Call(object o, string method, params object[] args)
         {
-            return o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
+            return o.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace Taldaria.Client
         public virtual void Init(TrBindingSrc src, DataSet fmt)
         {
             _src = src;
-            InnerGrid = new DataGridView();
+            InnerGrid = new BoundGrid();
             InnerGrid.AutoGenerateColumns = false;
             InnerGrid.AllowUserToDeleteRows = false;
             InnerGrid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
@@ -201,6 +201,40 @@ namespace Taldaria.Client
                 tb.Rows.Add(Convert.ChangeType(row["item_code"], type), row["item_name"]);
             }
             return tb;
+        }
+
+        /// <summary>
+        /// Rows.RemoveAt on a bound grid removes the bound item, as on .NET; Mono's grid would
+        /// only take the row off the screen and keep its data row.
+        /// </summary>
+        private class BoundGrid : DataGridView
+        {
+            protected override DataGridViewRowCollection CreateRowsInstance()
+            {
+                return new BoundRows(this);
+            }
+        }
+
+        private class BoundRows : DataGridViewRowCollection
+        {
+            private readonly DataGridView _grid;
+
+            public BoundRows(DataGridView grid)
+                : base(grid)
+            {
+                _grid = grid;
+            }
+
+            public override void RemoveAt(int index)
+            {
+                BindingSource src = _grid.DataSource as BindingSource;
+                if (src == null)
+                {
+                    base.RemoveAt(index);
+                    return;
+                }
+                src.RemoveAt(index);
+            }
         }
     }
 }
