@@ -126,9 +126,9 @@ namespace Taldaria.Waimai.Client
         //取得LOGO目录下指定文件的完整路径
         private static string GetLogoPath(string logodir, string name)
         {
-            // The trailing backslash keeps a sibling folder such as "logos2" from passing the
+            // The trailing separator keeps a sibling folder such as "logos2" from passing the
             // prefix test. The comparison ignores case because Windows paths do.
-            string basePath = Path.GetFullPath(logodir).TrimEnd('\\') + "\\";
+            string basePath = Path.GetFullPath(logodir).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             // GetFullPath resolves ".." and rooted parts of the name, so a name like "..\x.png"
             // ends up outside logodir and is rejected below.
             string full = Path.GetFullPath(logodir + "\\" + name);
@@ -222,7 +222,7 @@ namespace Taldaria.Waimai.Client
                 }
 
                 //控件加载
-                string fullf = ClientConfig.DEFAULT.WorkDir + "\\logos\\" + f;
+                string fullf = GetLogoPath(ClientConfig.DEFAULT.WorkDir + "\\logos", f);
                 // The steps run in this order: show locally, upload, set the server option, then
                 // update the local copy. If the upload or callTran throws, PropSysInfo keeps the
                 // old name while the box already shows the new image.

@@ -52,6 +52,7 @@ namespace Taldaria.Waimai.Client
             menuSys.DropDownItems.Add("初始化", null, new EventHandler(menu_init_Click));
             menuSys.DropDownItems.Add("打印设置", null, new EventHandler(menu_print_click));
             menuSys.DropDownItems.Add("来电设置", null, new EventHandler(menu_callset_Click));
+            menuSys.DropDownItems.Add("LOGO设置", null, new EventHandler(menu_logo_Click));
             menuSys.DropDownItems.Add("退出", null, new EventHandler(menu_exit_Click));
             _menu.Items.Add(menuSys);
 
@@ -133,6 +134,13 @@ namespace Taldaria.Waimai.Client
             {
                 Exp.Log("来电：" + ex.Message);
             }
+        }
+
+        private void menu_logo_Click(object sender, EventArgs e)
+        {
+            FormLogo form = new FormLogo();
+            form.ShowDialog(this);
+            form.Dispose();
         }
 
         private void menu_callset_Click(object sender, EventArgs e)

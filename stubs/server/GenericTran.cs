@@ -28,7 +28,7 @@ namespace WaimaiServer
         }
 
         /// <summary>
-        /// The tran's sys_tran_tbl rows, main first.
+        /// The tran's sys_tran_tbl rows, main first (TrForm0 screens have none).
         /// </summary>
         public DataRow[] TranTables(string tranCode)
         {
@@ -47,16 +47,21 @@ namespace WaimaiServer
                     }
                 }
             }
-            if (l.Count == 0 || l[0]["tbl_type"].ToString() != "main")
+            if (l.Count == 0)
             {
-                throw new Exception("交易[" + tranCode + "]没有主表");
+                throw new Exception("交易[" + tranCode + "]没有表");
             }
             return l.ToArray();
         }
 
         public DataTable MainTable(string tranCode)
         {
-            return _store.Table(TranTables(tranCode)[0]["table_name"].ToString());
+            DataRow tr = TranTables(tranCode)[0];
+            if (tr["tbl_type"].ToString() != "main")
+            {
+                throw new Exception("交易[" + tranCode + "]没有主表");
+            }
+            return _store.Table(tr["table_name"].ToString());
         }
 
         private void Init(Session ses, TrPackage req, TrPackage rep)
@@ -209,7 +214,7 @@ namespace WaimaiServer
         private void Delete(Session ses, TrPackage req, TrPackage rep)
         {
             DataRow[] tables = TranTables(req.TranCode);
-            DataTable main = _store.Table(tables[0]["table_name"].ToString());
+            DataTable main = MainTable(req.TranCode);
             string keyCol = main.PrimaryKey[0].ColumnName;
             foreach (DataRow s in req.TranDataSet.Tables[main.TableName].Rows)
             {

@@ -29,9 +29,9 @@ namespace WaimaiServer
             srv.Handlers["out_order/get_cust_addr"] = (ses, req, rep) => rep.TranDataSet.Tables.Add(Addrs(req.getObject("cust_id")));
             srv.Handlers["out_order/insert"] = Save;
             srv.Handlers["out_order/update"] = Save;
-            srv.Handlers["out_order/prov"] = (ses, req, rep) => SetStatus(req, rep, 0, 0, 1, "订单[{0}]不在[已下单]状态");
-            srv.Handlers["out_order/deliver"] = (ses, req, rep) => SetStatus(req, rep, 1, 1, 2, "订单[{0}]不在[已确认]状态");
-            srv.Handlers["out_order/pos"] = (ses, req, rep) => SetStatus(req, rep, 1, 2, 3, "订单[{0}]不能收款");
+            srv.Handlers["out_order/prov"] = (ses, req, rep) => SetStatus(ses, req, rep, 0, 0, 1, "订单[{0}]不在[已下单]状态");
+            srv.Handlers["out_order/deliver"] = (ses, req, rep) => SetStatus(ses, req, rep, 1, 1, 2, "订单[{0}]不在[已确认]状态");
+            srv.Handlers["out_order/pos"] = (ses, req, rep) => SetStatus(ses, req, rep, 1, 2, 3, "订单[{0}]不能收款");
             srv.Handlers["called/query"] = CalledQuery;
             srv.Handlers["called/call_in"] = CallIn;
         }
@@ -257,9 +257,9 @@ namespace WaimaiServer
         }
 
         /// <summary>
-        /// 所选订单一起改状态，有一个不符合则全部不改。
+        /// 所选订单一起改状态，有一个不符合则全部不改；收款记入用户的默认出纳账。
         /// </summary>
-        private void SetStatus(TrPackage req, TrPackage rep, int from, int to, int status, string err)
+        private void SetStatus(Session ses, TrPackage req, TrPackage rep, int from, int to, int status, string err)
         {
             DataTable t = _store.Table("out_order");
             List<DataRow> l = new List<DataRow>();
@@ -274,6 +274,10 @@ namespace WaimaiServer
                 if (status == 2)
                 {
                     o["deliverd_by"] = req.getObject("deliverd_by") ?? "";
+                }
+                if (status == 3)
+                {
+                    new CashTran(_store).CreditOrder(ses.User, o);
                 }
                 l.Add(o);
             }

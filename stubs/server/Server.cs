@@ -38,6 +38,8 @@ namespace WaimaiServer
             new GenericTran(_store).Register(this);
             new OrderTran(_store).Register(this);
             new InvTran(_store).Register(this);
+            new StatTran(_store).Register(this);
+            new CashTran(_store).Register(this);
         }
 
         public int Start(int port)

@@ -11,13 +11,13 @@ namespace WaimaiServer
     /// </summary>
     public class Store
     {
-        private string _dataDir;
+        public readonly string DataDir;
 
         public readonly DataSet Ds = new DataSet();
 
         public Store(string dataDir)
         {
-            _dataDir = dataDir;
+            DataDir = dataDir;
             string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
             Ds.ReadXmlSchema(Path.Combine(dir, "schema.xsd"));
             string file = Path.Combine(dataDir, "data.xml");
@@ -28,8 +28,8 @@ namespace WaimaiServer
         public void Save()
         {
             Ds.AcceptChanges();
-            Directory.CreateDirectory(_dataDir);
-            Ds.WriteXml(Path.Combine(_dataDir, "data.xml"), XmlWriteMode.IgnoreSchema);
+            Directory.CreateDirectory(DataDir);
+            Ds.WriteXml(Path.Combine(DataDir, "data.xml"), XmlWriteMode.IgnoreSchema);
         }
 
         public DataTable Table(string name)

@@ -1,6 +1,7 @@
 // Part of the stand-in for the application server: the "system" transaction.
 using System;
 using System.Data;
+using System.IO;
 using Taldaria.Comm;
 
 namespace WaimaiServer
@@ -25,6 +26,9 @@ namespace WaimaiServer
             srv.Handlers["system/get_model"] = GetModel;
             srv.Handlers["system/key_lookup"] = KeyLookup;
             srv.Handlers["system/ping"] = (ses, req, rep) => { };
+            srv.Handlers["system/get_logo_names"] = GetLogoNames;
+            srv.Handlers["system/upload_file"] = (ses, req, rep) => File.WriteAllBytes(FilePath(req, true), (byte[])req.getObject("data"));
+            srv.Handlers["system/download_file"] = (ses, req, rep) => rep.addObject("data", File.ReadAllBytes(FilePath(req, false)));
         }
 
         private void Login(Session ses, TrPackage req, TrPackage rep)
@@ -95,6 +99,44 @@ namespace WaimaiServer
                 }
             }
             rep.TranDataSet.Tables.Add(c);
+        }
+
+        private void GetLogoNames(Session ses, TrPackage req, TrPackage rep)
+        {
+            DataTable opt = _store.Table("sys_option");
+            DataTable t = new DataTable("logos");
+            t.Columns.Add("opt_code");
+            t.Columns.Add("opt_value");
+            for (int i = 1; i <= 4; i++)
+            {
+                DataRow r = opt.Rows.Find("opt_logo" + i);
+                t.Rows.Add("opt_logo" + i, r == null ? "" : r["opt_value"]);
+            }
+            rep.addObject("logos", t);
+        }
+
+        /// <summary>
+        /// 文件放在数据目录的 logos 下；文件名不能带路径。
+        /// </summary>
+        private string FilePath(TrPackage req, bool create)
+        {
+            string name = (string)req.getObject("name") ?? "";
+            if (!"logo".Equals(req.getObject("type")) || name == "" || name.Contains("..")
+                || name.IndexOfAny(new char[] { '/', '\\', ':' }) >= 0)
+            {
+                throw new Exception("文件名无效[" + name + "]");
+            }
+            string dir = Path.Combine(_store.DataDir, "logos");
+            string f = Path.Combine(dir, name);
+            if (create)
+            {
+                Directory.CreateDirectory(dir);
+            }
+            else if (!File.Exists(f))
+            {
+                throw new Exception("文件[" + name + "]不存在");
+            }
+            return f;
         }
     }
 }
