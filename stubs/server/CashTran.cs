@@ -62,10 +62,6 @@ namespace WaimaiServer
         private void Pay(Session ses, TrPackage req, DataRow a)
         {
             decimal amt = Convert.ToDecimal(req.getObject("amt"));
-            if ((decimal)a["balance"] < amt)
-            {
-                throw new Exception("账户[" + a["acc_name"] + "]余额不足");
-            }
             a["balance"] = (decimal)a["balance"] - amt;
             Log(a, 0, 2, amt, ses.User, req.getObject("remark"), 0);
         }

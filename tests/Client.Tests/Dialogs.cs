@@ -26,9 +26,23 @@ namespace Client.Tests
             t.Start();
         }
 
+        /// <summary>
+        /// Answers the next message box.
+        /// </summary>
         public static void Answer(DialogResult result)
         {
-            OnNext<Form>(f => f.DialogResult = result);
+            Timer t = new Timer();
+            t.Interval = 200;
+            t.Tick += (s, e) =>
+            {
+                Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && x.GetType().Name.Contains("MessageBox"));
+                if (f != null)
+                {
+                    t.Stop();
+                    f.DialogResult = result;
+                }
+            };
+            t.Start();
         }
 
         public static object Call(object o, string method, params object[] args)

@@ -30,7 +30,7 @@ namespace Client.Tests
         /// <summary>
         /// An order saved straight through out_order/insert, as the dialog sends it.
         /// </summary>
-        private static DataRow serverOrder(string phone, string name, params object[] items)
+        internal static DataRow serverOrder(string phone, string name, params object[] items)
         {
             TrPackage pk = new TrPackage("out_order", "insert");
             DataTable order = ModelCashe.DEFAULT.newTable("out_order");
