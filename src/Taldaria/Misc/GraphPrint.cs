@@ -117,14 +117,16 @@ namespace Taldaria.Misc
             e.HasMorePages = false;
         }
 
+        /// <summary>
+        /// GDI+ opens the picture itself, without Mono's IOMAP, so it gets a full native path.
+        /// </summary>
         private static string imgFile(string path)
         {
-            if (File.Exists(path))
+            if (!File.Exists(path))
             {
-                return path;
+                path = path.Replace('\\', '/');
             }
-            path = path.Replace('\\', '/');
-            return File.Exists(path) ? path : null;
+            return File.Exists(path) ? Path.GetFullPath(path) : null;
         }
     }
 }
