@@ -200,11 +200,11 @@ namespace Taldaria.Waimai.Client
                 _tabs.SelectedTab = _tabs.TabPages[code];
                 return (TrFormBase)_tabs.SelectedTab.Controls[0];
             }
-            DataRow[] rows = ClientCtx.DEFAULT.SysDataSet.Tables["sys_user_tran"].Select("tran_code = '" + code + "'");
-            Exp.assertTrue(rows.Length > 0, string.Format("没有交易[{0}]的权限", code));
+            DataRow tran = ClientCtx.DEFAULT.SysDataSet.Tables["sys_user_tran"].Rows.Find(code);
+            Exp.assertNotNull(tran, string.Format("没有交易[{0}]的权限", code));
             TrPackage r = ClientCtx.DEFAULT.CliComm.callTran(new TrPackage(code, "init"));
             DataSet fmt = (DataSet)r.getObject("fmt");
-            string formClass = rows[0]["form_class"].ToString();
+            string formClass = tran["form_class"].ToString();
             Type type;
             if (formClass.Length > 0)
             {
@@ -218,7 +218,7 @@ namespace Taldaria.Waimai.Client
             TrForm0 form = (TrForm0)Activator.CreateInstance(type);
             form.MainForm = this;
             form.TranCode = code;
-            form.TranName = rows[0]["tran_name"].ToString();
+            form.TranName = tran["tran_name"].ToString();
             form.Init(r.TranDataSet, fmt);
             form.ShowForm();
             addPage(code, form);

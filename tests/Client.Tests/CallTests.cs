@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -89,13 +88,10 @@ namespace Client.Tests
         [Fact]
         public void PnlPortSavesTheBoundPort()
         {
-            // A pseudo-terminal pair linked as a serial port, as stubs/modem.sh makes it.
+            // A port listed as serial; one named by a /dev path is read as a file.
             string dev = "/dev/ttyUSB9";
-            Process socat = Process.Start("socat", "pty,raw,echo=0,link=" + dev + " pty,raw,echo=0,link=/tmp/modem9");
-            for (int i = 0; i < 50 && !File.Exists(dev); i++)
-            {
-                Thread.Sleep(100);
-            }
+            File.Delete(dev);
+            File.WriteAllText(dev, "");
             ModemPort port = ModemMng.DEFAULT.getPort(dev);
             PnlPort pnl = new PnlPort();
             try
@@ -114,7 +110,7 @@ namespace Client.Tests
             finally
             {
                 port.Bound = false;
-                socat.Kill();
+                File.Delete(dev);
             }
         }
 
