@@ -99,6 +99,41 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void LineOutPrintsEachItemAsItsOwnSlip()
+        {
+            string port = Path.GetTempFileName();
+            File.Delete(port);
+            charPrinter(port);
+            ClientConfig.DEFAULT.setConfig(ClientConfig.CFG_PRINT_LINE_OUT, "true");
+            try
+            {
+                int id = (int)OrderTests.serverOrder("13900000041", "Slip", "f1", 1m, "s1", 2m)["order_id"];
+                TrFormOrderOut form = (TrFormOrderOut)new FormMain().OpenTran("out_order");
+                form.CurrentFun = "query";
+                form.procQuery();
+                _ = form.MainGrid.InnerGrid.Handle;
+                TrBindingSrc src = form.BindingSrcs["out_order"];
+                src.Position = src.Find("order_id", id);
+                form.MainGrid.InnerGrid.Rows[src.Position].Selected = true;
+                form.CurrentFun = "prov";
+                form.procProc();
+                form.CurrentFun = "print";
+                form.procPrint();
+
+                string[] slips = waitFor(port).Split('\f');
+                Assert.Equal(3, slips.Length);
+                Assert.Contains("Fish 1 12.5 12.5", slips[0]);
+                Assert.DoesNotContain("Soup", slips[0]);
+                Assert.Contains("Soup 2 4 8", slips[1]);
+            }
+            finally
+            {
+                ClientConfig.DEFAULT.setConfig(ClientConfig.CFG_PRINT_LINE_OUT, "false");
+                File.Delete(port);
+            }
+        }
+
+        [Fact]
         public void OrderNotConfirmedIsNotPrinted()
         {
             FormMain main = new FormMain();
