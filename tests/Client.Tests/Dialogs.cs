@@ -29,7 +29,7 @@ namespace Client.Tests
         /// <summary>
         /// Answers the next message box.
         /// </summary>
-        public static void Answer(DialogResult result)
+        public static Timer Answer(DialogResult result)
         {
             Timer t = new Timer();
             t.Interval = 200;
@@ -43,6 +43,7 @@ namespace Client.Tests
                 }
             };
             t.Start();
+            return t;
         }
 
         public static object Call(object o, string method, params object[] args)

@@ -115,6 +115,33 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void NewOrderSavedAndConfirmedOnAnEmptyListIsConfirmed()
+        {
+            FormMain main = new FormMain();
+            TrFormOrderOut form = (TrFormOrderOut)main.OpenTran("out_order");
+            _ = form.MainGrid.InnerGrid.Handle;
+            Assert.Equal(0, form.MainGrid.InnerGrid.Rows.Count);
+            Dialogs.OnNext<OrderOutForm>(dlg =>
+            {
+                CustPanel cp = Priv.Get<CustPanel>(dlg, "_custPanel");
+                cp.PhoneNum = "13900000009";
+                TrBindingSrc menu = Priv.Get<TrBindingSrc>(dlg, "_srcMenu");
+                menu.Position = menu.Find("item_code", "s1");
+                Dialogs.Call(dlg, "addItem");
+                Dialogs.Call(dlg, "btnSave_Click", new Button { Tag = "okprov" }, EventArgs.Empty);
+            });
+            // A refusal would come as a message box.
+            Timer refusal = Dialogs.Answer(DialogResult.OK);
+            form.CurrentFun = "insert";
+            form.procInsert();
+            refusal.Stop();
+
+            DataRowView order = (DataRowView)form.BindingSrcs["out_order"].Current;
+            DataTable stored = comm.callTran(keyLookup("out_order", "order_id", order["order_id"].ToString())).TranDataSet.Tables[0];
+            Assert.Equal(1, stored.Rows[0]["status"]);
+        }
+
+        [Fact]
         public void CancelledNewOrderLeavesNoRow()
         {
             FormMain main = new FormMain();

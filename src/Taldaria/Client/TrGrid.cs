@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
 
@@ -34,6 +35,20 @@ namespace Taldaria.Client
             InnerGrid.CellValueChanged += new DataGridViewCellEventHandler(InnerGrid_CellValueChanged);
             src.EditModeChanged += new EventHandler(src_EditModeChanged);
             src_EditModeChanged(src, EventArgs.Empty);
+            src.ListChanged += new ListChangedEventHandler(src_ListChanged);
+        }
+
+        /// <summary>
+        /// Mono's grid leaves a row added to an empty list neither current nor selected, though
+        /// it is the source's current row; .NET's grid makes it both.
+        /// </summary>
+        private void src_ListChanged(object sender, ListChangedEventArgs e)
+        {
+            int pos = _src.Position;
+            if (e.ListChangedType == ListChangedType.ItemAdded && InnerGrid.CurrentRow == null && pos >= 0 && pos < InnerGrid.Rows.Count)
+            {
+                InnerGrid.CurrentCell = InnerGrid.Rows[pos].Cells[0];
+            }
         }
 
         private void src_EditModeChanged(object sender, EventArgs e)
