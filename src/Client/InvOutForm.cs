@@ -63,7 +63,7 @@ namespace Taldaria.Waimai.Client
 			_srcDetail = detail;
 			_srcOrder = order;
 			DataRow row = ((DataRowView)_srcOrder.Current).Row;
-			Text="入库单";
+			Text="出库单";
 			Font ft = new Font("宋体",12);
 			
 			this._spCnt = new System.Windows.Forms.SplitContainer();
@@ -206,7 +206,7 @@ namespace Taldaria.Waimai.Client
 				
 				this._pnlDetail.Controls.Add(this._gridDetail.InnerGrid);
 				_lblDetail = new Label();
-				_lblDetail.Text = "入库明细";
+				_lblDetail.Text = "出库明细";
 				_lblDetail.Font = ft;
 				_lblDetail.Dock = DockStyle.Top;
 				_lblDetail.TextAlign = ContentAlignment.MiddleLeft;

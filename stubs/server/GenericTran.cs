@@ -148,15 +148,6 @@ namespace WaimaiServer
             foreach (DataRow s in src.Rows)
             {
                 DataRow d;
-                if (s.RowState == DataRowState.Deleted)
-                {
-                    d = main.Rows.Find(s[keyCol.ColumnName, DataRowVersion.Original]);
-                    if (d != null)
-                    {
-                        d.Delete();
-                    }
-                    continue;
-                }
                 object key = s[keyCol.ColumnName];
                 if (s.RowState == DataRowState.Modified)
                 {

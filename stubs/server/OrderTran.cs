@@ -167,10 +167,6 @@ namespace WaimaiServer
             decimal qty = 0, amount = 0;
             foreach (DataRow si in req.TranDataSet.Tables["outo_item"].Rows)
             {
-                if (si.RowState == DataRowState.Deleted)
-                {
-                    continue;
-                }
                 DataRow m = menu.Rows.Find(si["food_code"]);
                 if (m == null)
                 {

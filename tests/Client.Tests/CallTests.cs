@@ -90,8 +90,11 @@ namespace Client.Tests
         {
             // A port listed as serial; one named by a /dev path is read as a file.
             string dev = "/dev/ttyUSB9";
-            File.Delete(dev);
-            File.WriteAllText(dev, "");
+            bool made = !File.Exists(dev);
+            if (made)
+            {
+                File.WriteAllText(dev, "");
+            }
             ModemPort port = ModemMng.DEFAULT.getPort(dev);
             PnlPort pnl = new PnlPort();
             try
@@ -110,7 +113,10 @@ namespace Client.Tests
             finally
             {
                 port.Bound = false;
-                File.Delete(dev);
+                if (made)
+                {
+                    File.Delete(dev);
+                }
             }
         }
 

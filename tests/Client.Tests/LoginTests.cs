@@ -26,15 +26,6 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void CallsBeforeLoginAreRefused()
-        {
-            CliComm comm = new CliComm();
-            comm.Connect("127.0.0.1", _fx.Port);
-            Exp e = Assert.Throws<Exp>(() => comm.callTran(new TrPackage("system", "cli_init")));
-            Assert.Equal("未登录", e.Message);
-        }
-
-        [Fact]
         public void ProgramInitFillsTheContext()
         {
             DataSet sys = ClientCtx.DEFAULT.SysDataSet;

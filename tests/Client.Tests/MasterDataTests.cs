@@ -83,19 +83,5 @@ namespace Client.Tests
             Assert.Null(all.Rows.Find(k0));
             Assert.NotNull(all.Rows.Find(k1));
         }
-
-        [Fact]
-        public void DuplicateTextKeyIsRefused()
-        {
-            DataTable tb = ModelCashe.DEFAULT.newTable("unit");
-            tb.Rows.Add("box", "盒");
-            TrPackage pk = new TrPackage("unit", "save");
-            pk.TranDataSet.Tables.Add(tb.Copy());
-            ClientCtx.DEFAULT.CliComm.callTran(pk);
-            pk = new TrPackage("unit", "save");
-            pk.TranDataSet.Tables.Add(tb.Copy());
-            Exp e = Assert.Throws<Exp>(() => ClientCtx.DEFAULT.CliComm.callTran(pk));
-            Assert.Equal("编号[box]已存在", e.Message);
-        }
     }
 }

@@ -136,45 +136,15 @@ namespace Taldaria.Client
         // 选择对话框：双击或确定选中一行
         private DataRow pick(DataTable tb)
         {
-            using (Form dlg = new Form())
+            using (TrDialog dlg = new TrDialog())
             {
-                DataGridView grid = new DataGridView();
-                grid.Dock = DockStyle.Fill;
-                grid.ReadOnly = true;
-                grid.AllowUserToAddRows = false;
-                grid.MultiSelect = false;
-                grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-                grid.AutoGenerateColumns = false;
-                foreach (DataColumn dc in tb.Columns)
-                {
-                    DataGridViewTextBoxColumn col = new DataGridViewTextBoxColumn();
-                    col.DataPropertyName = dc.ColumnName;
-                    col.HeaderText = dc.Caption;
-                    grid.Columns.Add(col);
-                }
-                grid.DataSource = tb;
-                grid.CellDoubleClick += delegate(object s, DataGridViewCellEventArgs ev)
-                {
-                    if (ev.RowIndex >= 0)
-                    {
-                        dlg.DialogResult = DialogResult.OK;
-                    }
-                };
-                Button ok = new Button();
-                ok.Text = "确定";
-                ok.Dock = DockStyle.Bottom;
-                ok.DialogResult = DialogResult.OK;
-                dlg.Controls.Add(grid);
-                dlg.Controls.Add(ok);
-                dlg.AcceptButton = ok;
-                dlg.Text = "选择";
-                dlg.Size = new Size(480, 360);
+                dlg.Init(tb, null);
                 dlg.StartPosition = FormStartPosition.CenterParent;
-                if (dlg.ShowDialog() != DialogResult.OK || grid.CurrentRow == null)
+                if (dlg.ShowDialog() != DialogResult.OK || dlg.TrBindSource.Current == null)
                 {
                     return null;
                 }
-                return ((DataRowView)grid.CurrentRow.DataBoundItem).Row;
+                return ((DataRowView)dlg.TrBindSource.Current).Row;
             }
         }
     }
