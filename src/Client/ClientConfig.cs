@@ -306,9 +306,9 @@ namespace Taldaria.Waimai.Client
         server.Address = strAddr;
       }
       if (strPort.Length > 0) {
-        // short.Parse throws on non-numeric text or on values above 32767, and the server is then
+        // ushort.Parse throws on non-numeric text or on values above 65535, and the server is then
         // never started.
-        short  port = short.Parse(strPort);
+        int  port = ushort.Parse(strPort);
         server.Port = port;
       }
       else {
@@ -641,6 +641,7 @@ namespace Taldaria.Waimai.Client
       if (form1.ReturnCode.Equals("ok")) {
         TextPrint.saveFormat(form1.TbFormat);
       }
+      form1.Dispose();
     }
   }
 }

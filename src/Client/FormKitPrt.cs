@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Data;
 
@@ -20,6 +21,7 @@ namespace Taldaria.Waimai.Client
         TrBindingSrc _bndSrc;
         Button _btnOk;
         Button _btnCancel;
+        List<DataColumn> _lockedCols = new List<DataColumn>();
 
         /// <summary>
         /// 初始化
@@ -59,19 +61,27 @@ namespace Taldaria.Waimai.Client
             _grid = new TrGrid();
             _grid.Init(_bndSrc, _dsf);
 
-            // Every existing column on the caller's table becomes read-only before prt_flag is
-            // added, so the tick column is the only editable one.
+            // Every other writable column on the caller's table becomes read-only while the dialog
+            // is open, so the tick column is the only editable one; closing gives them back.
             foreach (DataColumn dc in tbLines.Columns)
             {
-                dc.ReadOnly = true;
+                if (!dc.ReadOnly && !dc.ColumnName.Equals("prt_flag"))
+                {
+                    dc.ReadOnly = true;
+                    _lockedCols.Add(dc);
+                }
             }
+            this.FormClosed+=new FormClosedEventHandler(FormKitPrt_FormClosed);
 
             DataColumn col = new DataColumn();
             col.DataType = typeof(System.Boolean);
             col.ColumnName = "prt_flag";
             // The column is added to the caller's own table, which keeps it and the ticks after
-            // the dialog closes.
-            tbLines.Columns.Add(col);
+            // the dialog closes, so a second Init finds it there.
+            if (!tbLines.Columns.Contains("prt_flag"))
+            {
+                tbLines.Columns.Add(col);
+            }
             foreach (DataRow r in tbLines.Rows)
             {
                 // Only a prt_num equal to the boxed int 0 starts ticked; any other value, DBNull
@@ -115,6 +125,14 @@ namespace Taldaria.Waimai.Client
                 this._btnOk_Click(this, null);
                 e.Handled = true;
 
+            }
+        }
+
+        void FormKitPrt_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            foreach (DataColumn dc in _lockedCols)
+            {
+                dc.ReadOnly = false;
             }
         }
 

@@ -285,7 +285,9 @@ namespace Taldaria.Waimai.Client
                 // decoded.
                 FormLogoPreview fp = new FormLogoPreview();
                 fp.LoadImg(sd.FileName);
-                if (fp.ShowDialog() != DialogResult.OK)
+                DialogResult pr = fp.ShowDialog();
+                fp.Dispose();
+                if (pr != DialogResult.OK)
                 {
                     return null;
                 }
@@ -381,6 +383,7 @@ namespace Taldaria.Waimai.Client
                     FormLogoPreview frm = new FormLogoPreview();
                     frm.LoadImg(fullf);
                     frm.ShowDialog();
+                    frm.Dispose();
                 }
             }
             catch(Exception ex)

@@ -292,8 +292,7 @@ namespace Taldaria.Waimai.Client
 			
 			//input remark
 			DataRow row1 = ((DataRowView)_srcOrder.Current).Row;
-			// The remark column must hold a string; a DBNull value would make this cast throw.
-			this.StrRemark = (string)row1["remark"];
+			this.StrRemark = row1["remark"].ToString();
 		}
 		void InnerGrid_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
 		{
@@ -567,6 +566,11 @@ namespace Taldaria.Waimai.Client
 			dlg.ShowDialog();
 			string rtn = dlg.ReturnCode;//命令值
 			dlg.Dispose();
+			// A cancelled edit drops the unsaved remark and reloads the saved lines.
+			if (rtn.Equals("cancel")) {
+				rvCur.Row.RejectChanges();
+				dCross.refreshData();
+			}
 			
 			detSrc._allowRemove = false;
 			

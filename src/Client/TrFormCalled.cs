@@ -285,6 +285,7 @@ namespace Taldaria.Waimai.Client {
 				CustType = (string)rowCust["cust_type"];
 				CustRegion = (string)rowCust["cust_region"];
 				CustRmk = (string)rowCust["remark"];
+				CardNo = (string)rowCust["card_no"];
 				_comboAddr.DataSource = _tbAddr;
 				_comboAddr.DisplayMember = "addr";
 				foreach (DataRow addrrow in _tbAddr.Rows) {

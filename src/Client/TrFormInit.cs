@@ -377,8 +377,11 @@ namespace Taldaria.Waimai.Client
             }
             catch (Exception el)
             {
-                // On a failed server call the box keeps its new state while the stored option and
-                // button stay unchanged.
+                // On a failed server call the box goes back to the stored option, which the button
+                // still shows.
+                this._chkDeliver.CheckedChanged -= _chkDeliver_CheckedChanged;
+                this._chkDeliver.Checked = ClientCtx.DEFAULT.PropSysInfo["opt_deliver"].Equals("true");
+                this._chkDeliver.CheckedChanged += _chkDeliver_CheckedChanged;
                 MessageBox.Show(el.Message);
             }
         }

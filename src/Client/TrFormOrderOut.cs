@@ -83,6 +83,7 @@ namespace Taldaria.Waimai.Client
 				this.ProcCommand(new TrCommand(this, "prov", "proc"));
 				this.ProcCommand(new TrCommand(this, "print", "print"));
 			}
+			form.Dispose();
 		}
 		//----------------------------------------------------
 		public void procCallInsert(string phone)

@@ -186,13 +186,13 @@ namespace Taldaria.Waimai.Client
             set { this.edtAddr.Text = value; }
         }
 
-        private short Port
+        private int Port
         {
             get
             {
                 try
                 {
-                    return short.Parse(this.edtPort.Text);
+                    return ushort.Parse(this.edtPort.Text);
                 }
                 catch (Exception) { return 0; }
             }

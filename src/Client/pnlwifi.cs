@@ -42,8 +42,7 @@ namespace Taldaria.Waimai.Client
             }
             else
             {
-                // Ports above 32767 wrap to a negative short in this cast.
-                this.Port = (short)numPort;
+                this.Port = numPort;
             }
 
             //绑定客户端连接列表Binding

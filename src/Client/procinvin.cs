@@ -273,7 +273,7 @@ namespace Taldaria.Waimai.Client{
 			refreshSum();
 			restWinState();
 			DataRow dr1 = ((DataRowView)_srcOrder.Current).Row;
-			StrRemark =(string)dr1["remark"];
+			StrRemark =dr1["remark"].ToString();
 		}
 
 		private void InnerGrid_CellDoubleClick(object sender,DataGridViewCellEventArgs e)
@@ -546,7 +546,14 @@ namespace Taldaria.Waimai.Client{
 			this.CurrentFun="update";
 			inl.StartPosition = FormStartPosition.CenterScreen;
 			inl.ShowDialog();
+			string rtnCode = inl.ReturnCode;
 			inl.Dispose();
+			// A cancelled edit drops the unsaved remark and reloads the saved lines.
+			if(rtnCode.Equals("cancel"))
+			{
+				drOrder.Row.RejectChanges();
+				grdchild.refreshData();
+			}
 
             bindingDetail._allowRemove = false;
             grdchild.InnerNavigator.DeleteItem.Enabled = false;

@@ -76,6 +76,12 @@ namespace Taldaria.Waimai.Client
                 System.Data.DataTable tbCalled = result.TranDataSet.Tables["called"];
                 System.Data.DataTable tbSelection = result.TranDataSet.Tables["sys_selection"];
                 System.Data.DataTable tbSet = result.TranDataSet.Tables["sys_user_tran"];
+                // A refused version comes back with the message alone and none of the tables.
+                if (tbCalled == null)
+                {
+                    MessageBox.Show(result.ErrorMsg, "提示");
+                    return;
+                }
 
                 // A DataTable can belong to only one DataSet, so each table is removed from the
                 // reply before being added to the shared set.

@@ -96,13 +96,32 @@ namespace Client.Tests
         [Theory]
         [InlineData("inv_inbill")]
         [InlineData("inv_outbill")]
-        public void CancelledNewBillLeavesNoRow(string tran)
+        public void CancelledBillDialogLeavesNoChange(string tran)
         {
             TrForm3 form = open(tran);
             int rows = form.DsCnt.Tables[form.MainTable].Rows.Count;
             Dialogs.OnNext<Form>(dlg => Dialogs.Call(dlg, "procCancel", dlg, EventArgs.Empty));
             form.procInsert();
             Assert.Equal(rows, form.DsCnt.Tables[form.MainTable].Rows.Count);
+
+            // An edit that deletes both lines is refused on save; cancelling it keeps the saved
+            // lines and remark.
+            DataRow bill = newBill(form);
+            Dialogs.OnNext<Form>(dlg =>
+            {
+                int del = Priv.Get<TrGrid>(dlg, "_gridDetail").InnerGrid.Columns["btncol"].Index;
+                Dialogs.Call(dlg, "procCellDel", dlg, new DataGridViewCellEventArgs(del, 0));
+                Dialogs.Call(dlg, "procCellDel", dlg, new DataGridViewCellEventArgs(del, 0));
+                dlg.GetType().GetProperty("StrRemark").SetValue(dlg, "r2");
+                Timer refusal = Dialogs.Answer(DialogResult.OK);
+                Dialogs.Call(dlg, "procOk", dlg, EventArgs.Empty);
+                refusal.Stop();
+                Dialogs.Call(dlg, "procCancel", dlg, EventArgs.Empty);
+            });
+            form.CurrentFun = "update";
+            form.procUpdate();
+            Assert.Equal("r1", bill["remark"]);
+            Assert.Equal(2, form.DsCnt.Tables[form.MainTable == "inv_inbill" ? "inv_inline" : "inv_outline"].Select().Length);
         }
     }
 }

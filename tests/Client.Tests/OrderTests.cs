@@ -154,9 +154,14 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void KnownPhoneFillsTheCustomerPanel()
+        public void KnownPhoneAndAnOpenedOrderFillTheCustomerPanel()
         {
-            serverOrder("13900000002", "Wang", "f1", 1m);
+            DataRow order = serverOrder("13900000002", "Wang", "f1", 1m);
+            DataTable card = comm.callTran(keyLookup("customer", "phone_num", "13900000002")).TranDataSet.Tables[0];
+            card.Rows[0]["card_no"] = "C2";
+            TrPackage save = new TrPackage("customer", "save");
+            save.TranDataSet.Tables.Add(card.GetChanges());
+            comm.callTran(save);
             FormMain main = new FormMain();
             TrFormOrderOut form = (TrFormOrderOut)main.OpenTran("out_order");
             CustPanel cp = new CustPanel();
@@ -167,6 +172,14 @@ namespace Client.Tests
             Dialogs.Call(cp, "_edtPhone_LostFocus", cp, EventArgs.Empty);
             Assert.Equal("Wang", cp.CustName);
             Assert.Equal("1 Main St", cp.Address);
+
+            // An order opened for editing writes its customer back with the card number kept.
+            CustPanel edit = new CustPanel();
+            new Form().Controls.Add(edit);
+            edit.Init1(form.DsFmt);
+            edit.Init3(order);
+            edit.saveToTb();
+            Assert.Equal("C2", edit.TbCust.Rows[0]["card_no"]);
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Threading;
+using System.Windows.Forms;
 using Taldaria.Client;
 using Taldaria.CustControls;
 using Taldaria.Misc;
@@ -142,6 +143,26 @@ namespace Client.Tests
             src.AddNew();
             form.CurrentFun = "print";
             Assert.Equal("单据在[审核｜关闭]状态，不能打印", Assert.Throws<Exp>(() => form.procPrint()).Message);
+        }
+
+        [Fact]
+        public void KitchenDialogRunsTwiceOnOneCartAndLeavesItWritable()
+        {
+            TrFormOrderOut form = (TrFormOrderOut)new FormMain().OpenTran("out_order");
+            DataTable cart = ModelCashe.DEFAULT.newTable("outo_item");
+            DataRow line = cart.NewRow();
+            DataFuns.InitDataRow(line);
+            cart.Rows.Add(line);
+            for (int i = 0; i < 2; i++)
+            {
+                Form dlg = (Form)Activator.CreateInstance(typeof(FormMain).Assembly.GetType("Taldaria.Waimai.Client.FormKitPrt"));
+                Dialogs.Call(dlg, "Init", null, cart, form.DsFmt);
+                Dialogs.OnNext<Form>(f => Dialogs.Call(f, "_btnOk_Click", f, EventArgs.Empty));
+                Assert.Equal(DialogResult.OK, dlg.ShowDialog());
+                dlg.Dispose();
+            }
+            line["quantity"] = 2m;
+            Assert.Equal(true, line["prt_flag"]);
         }
 
         [Fact]

@@ -56,7 +56,9 @@ namespace Taldaria.Waimai.Client.cust_form
                     string[] colsTxt = getFieldsTxt(tb, visi);
                     f.Init(tb, colsTxt, obj.FileName);
                     f.ShowDialog();
+                    f.Dispose();
                 }
+                obj.Dispose();
             }
             catch (Exception ex)
             {

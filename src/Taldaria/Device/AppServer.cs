@@ -28,7 +28,7 @@ namespace Taldaria.Device
         /// </summary>
         public string Address { get; set; }
 
-        public short Port { get; set; }
+        public int Port { get; set; }
 
         public bool IsRunning
         {
