@@ -37,13 +37,13 @@ namespace Client.Tests
         {
             AppServer server = new AppServer();
             server.Address = "127.0.0.1";
-            server.Port = (short)freePort();
+            server.Port = freePort();
             List<PropChangeArgs> calls = new List<PropChangeArgs>();
             server.PhoneIn += (s, e) => { lock (calls) { calls.Add(e); } };
             server.start();
             try
             {
-                using (TcpClient app = new TcpClient("127.0.0.1", (ushort)server.Port))
+                using (TcpClient app = new TcpClient("127.0.0.1", server.Port))
                 {
                     StreamWriter w = new StreamWriter(app.GetStream());
                     w.WriteLine("13800001111");

@@ -47,7 +47,7 @@ namespace Taldaria.Device
                 return;
             }
             IPAddress ip = Address.Length == 0 ? IPAddress.Any : IPAddress.Parse(Address);
-            TcpListener l = new TcpListener(ip, Port & 0xFFFF);
+            TcpListener l = new TcpListener(ip, Port);
             l.Start();
             _listener = l;
             _thread = new Thread(() => accept(l));
