@@ -121,7 +121,7 @@ namespace Taldaria.Waimai.Client
 				_pnlType.Controls.Add(_lblType);
 			{
 				//菜单
-				this._tbMenu = ((TrForm0)parent).DsCnt.Tables["menu_item"];
+				this._tbMenu = parent.DsCnt.Tables["menu_item"];
 				this._tbMenu.BeginLoadData();
 				this._tbMenu.Clear();
 				this._tbMenu.Merge(tbItem);
@@ -134,7 +134,7 @@ namespace Taldaria.Waimai.Client
 				_srcMenu.ReadOnly = false;
 	
 				this._gridMenu = new TrGrid();
-				_gridMenu.Init(_srcMenu,((TrForm0)parent).DsFmt);
+				_gridMenu.Init(_srcMenu,parent.DsFmt);
 				this._gridMenu.InnerGrid.ReadOnly = false; 
 				this._gridMenu.InnerGrid.EditMode = DataGridViewEditMode.EditOnEnter;
 				
@@ -180,7 +180,7 @@ namespace Taldaria.Waimai.Client
 			this._pnlDetail = new Panel();
 			this._pnlDetail.Dock = DockStyle.Fill;
 			_gridDetail = new TrGrid();
-			_gridDetail.Init(_srcDetail,((TrForm0)parent).DsFmt);
+			_gridDetail.Init(_srcDetail,parent.DsFmt);
 			_gridDetail.InnerGrid.Dock = DockStyle.Fill;
 			_gridDetail.InnerGrid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
 			foreach (DataGridViewColumn col in _gridDetail.InnerGrid.Columns) {
@@ -510,7 +510,7 @@ namespace Taldaria.Waimai.Client
 			rvw["state"] = 1;
 			src0.EndEdit();
 			
-			TrBindingSrc detSrc = (TrBindingSrc)BindingSrcs["inv_outline"];
+			TrBindingSrc detSrc = BindingSrcs["inv_outline"];
 			detSrc._allowRemove = true;
 			DataTable tbDetail = (DataTable)detSrc.DataSource;
 			tbDetail.Clear();
@@ -544,7 +544,7 @@ namespace Taldaria.Waimai.Client
 		
 		override public void procUpdate(){
 			TrBindingSrc src0 = this.BindingSrcs[MainTable];
-			TrBindingSrc detSrc = (TrBindingSrc)this.BindingSrcs["inv_outline"];
+			TrBindingSrc detSrc = this.BindingSrcs["inv_outline"];
 			DataRowView rvCur = (DataRowView)src0.Current;
 			// Only slips still in state 1, the initial state, can be edited; any other state
 			// raises the shown message.

@@ -144,10 +144,10 @@ namespace Taldaria.Waimai.Client
         {
             if (this._bChanged)
             {
-                XmlConfigs devConfigs = ((XmlConfig)ClientConfig.DEFAULT).getXmlConfigs("callnum/modems","port");
+                XmlConfigs devConfigs = ClientConfig.DEFAULT.getXmlConfigs("callnum/modems","port");
                 if(devConfigs==null)
                 {
-                    devConfigs = ((XmlConfig)ClientConfig.DEFAULT).newConfigs("callnum/modems", "port");
+                    devConfigs = ClientConfig.DEFAULT.newConfigs("callnum/modems", "port");
                 }
                 // The section is cleared and rebuilt, so it holds exactly the ports bound now.
                 // With none bound it is left empty.

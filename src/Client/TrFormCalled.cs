@@ -116,13 +116,13 @@ namespace Taldaria.Waimai.Client {
 			_edtCardNo = new TextBox();
 			_edtCardNo.Dock = DockStyle.Fill;
 
-			_comboType = new ComboBox  () as ComboBox;
+			_comboType = new ComboBox  ();
 			_comboType.Dock = DockStyle.Fill;
 
-			_comboRegion = new ComboBox  () as ComboBox;
+			_comboRegion = new ComboBox  ();
 			_comboRegion.Dock = DockStyle.Fill;
 
-			_comboAddr = new ComboBox () as ComboBox;
+			_comboAddr = new ComboBox ();
 			_comboAddr.Dock = DockStyle.Fill ;
 
 			_comboRsc = new ComboBox ();

@@ -57,12 +57,12 @@ namespace Taldaria.Waimai.Client{
 
 		private void  InvInForm_FormClosed(object sender,FormClosedEventArgs e)
 		{
-			((FormMain)((TrFormBase)_parent).MainForm).DialogRunning = false;
+			((FormMain)_parent.MainForm).DialogRunning = false;
 		}
 
 		private void  InvInForm_Load(object sender,EventArgs e)
 		{
-			((FormMain)((TrFormBase)_parent).MainForm).DialogRunning = true;
+			((FormMain)_parent.MainForm).DialogRunning = true;
 		}
 
 		public void  Init(TrFormInvIn  parent,TrBindingSrc order,TrBindingSrc detail)
@@ -125,7 +125,7 @@ namespace Taldaria.Waimai.Client{
 			// refilled from the server reply each time the dialog opens; AcceptChanges leaves
 			// every loaded row unchanged, so the quantities typed here are never reported as
 			// edits.
-			_tbMenu = ((TrForm0)parent).DsCnt.Tables["menu_item"];
+			_tbMenu = parent.DsCnt.Tables["menu_item"];
 			_tbMenu.BeginLoadData();
 			_tbMenu.Clear();
 			_tbMenu.Merge(tbmenu);
@@ -137,7 +137,7 @@ namespace Taldaria.Waimai.Client{
 			this._srcMenu._allowEdit = true;
 			this._srcMenu.ReadOnly = false;
 			this._gridMenu = new TrGrid();
-			this._gridMenu.Init(_srcMenu,((TrForm0)parent).DsFmt);
+			this._gridMenu.Init(_srcMenu,parent.DsFmt);
 			this._gridMenu.InnerGrid.ReadOnly = false;
 			this._gridMenu.InnerGrid.EditMode = DataGridViewEditMode.EditOnEnter;
 			this._gridMenu.InnerGrid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
@@ -179,7 +179,7 @@ namespace Taldaria.Waimai.Client{
 			_pnlDetail = new Panel();
 			_pnlDetail.Dock = DockStyle.Fill;
 			_gridDetail = new TrGrid();
-			_gridDetail.Init(_srcDetail,((TrForm0)parent).DsFmt);
+			_gridDetail.Init(_srcDetail,parent.DsFmt);
 			_gridDetail.InnerGrid.Dock = DockStyle.Fill;
 			_gridDetail.InnerGrid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
 			foreach(DataGridViewColumn dgvc in _gridDetail.InnerGrid.Columns)
@@ -287,7 +287,7 @@ namespace Taldaria.Waimai.Client{
 				return;
 			}
 
-			string colName = (string)this._gridMenu.InnerGrid.Columns[e.ColumnIndex].Name;
+			string colName = this._gridMenu.InnerGrid.Columns[e.ColumnIndex].Name;
 			if(colName.Equals("btncol"))
 				return;
 			// A double click on any menu cell except the button column adds the current menu item
@@ -356,7 +356,7 @@ namespace Taldaria.Waimai.Client{
             // detail grid.
             DataTable tbreq = tbline.Copy();
 
-            TrPackage rqpkg=new TrPackage(((TrFormBase)_parent).TranCode,((TrForm2)_parent).CurrentFun);
+            TrPackage rqpkg=new TrPackage(_parent.TranCode,_parent.CurrentFun);
             rqpkg.TranDataSet.Tables.Add(tbrtn);
             rqpkg.TranDataSet.Tables.Add(tbreq);
 
@@ -412,7 +412,7 @@ namespace Taldaria.Waimai.Client{
 			}
 			// Only the delete button column removes a line; clicks on other cells just recompute
 			// the total.
-			string colName = (string)this._gridDetail.InnerGrid.Columns[arg.ColumnIndex].Name;
+			string colName = this._gridDetail.InnerGrid.Columns[arg.ColumnIndex].Name;
 			if(colName.Equals("btncol"))
 				this._gridDetail.InnerGrid.Rows.RemoveAt(arg.RowIndex);
 			refreshSum();
@@ -426,7 +426,7 @@ namespace Taldaria.Waimai.Client{
 			{
 				return;
 			}
-			string colName = (string)this._gridMenu.InnerGrid.Columns[arg.ColumnIndex].Name;
+			string colName = this._gridMenu.InnerGrid.Columns[arg.ColumnIndex].Name;
 			if(colName.Equals("btncol"))
 			{
 				//add to detail
