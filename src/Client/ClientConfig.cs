@@ -308,8 +308,7 @@ namespace Taldaria.Waimai.Client
       if (strPort.Length > 0) {
         // ushort.Parse throws on non-numeric text or on values above 65535, and the server is then
         // never started.
-        int  port = ushort.Parse(strPort);
-        server.Port = port;
+        server.Port = ushort.Parse(strPort);
       }
       else {
         // A missing port is written back as 8811, so it shows up the next time settings are saved.
@@ -592,7 +591,6 @@ namespace Taldaria.Waimai.Client
     /// </summary>
     public void PrtSetup(string name)
     {
-      ClientConfig rc = ClientConfig.DEFAULT;
       DataTable dt1, dt2;
       string fileFmt, fileDef, text;
       switch (name) {

@@ -62,7 +62,6 @@ namespace Taldaria.Waimai.Client
 			_parent = parent;
 			_srcDetail = detail;
 			_srcOrder = order;
-			DataRow row = ((DataRowView)_srcOrder.Current).Row;
 			Text="出库单";
 			Font ft = new Font("宋体",12);
 			

@@ -32,7 +32,6 @@ namespace Taldaria.Waimai.Client
         {
             dgvDev.AutoGenerateColumns = false;
 
-            ModemMng mng = ModemMng.DEFAULT;
             // Rows are built once from the devices known at construction, so ports that appear
             // later are not listed.
             _tbDev = getPortTb();

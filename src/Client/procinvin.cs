@@ -70,7 +70,6 @@ namespace Taldaria.Waimai.Client{
 			this._parent = parent;
 			this._srcDetail = detail;
 			this._srcOrder = order;
-			DataRowView dr = (DataRowView)_srcOrder.Current;
 			this.Text = "入库单";
 			Font lf = new Font("宋体",12);
 			this._spCnt = new SplitContainer();	
