@@ -313,7 +313,7 @@ namespace Taldaria.Waimai.Client
       else {
         // A missing port is written back as 8811, so it shows up the next time settings are saved.
         setConfig(CFG_WIFI_PORT, CFG_DEF_WIFI_PORT);
-        server.Port = short.Parse(CFG_DEF_WIFI_PORT);
+        server.Port = CFG_DEF_WIFI_PORT_SHORT;
       }
 
       server.start();

@@ -5,6 +5,7 @@ using System.Data;
 using System.Windows.Forms;
 using System.Drawing;
 using Taldaria.Misc;
+using Taldaria.Waimai.Model;
 namespace Taldaria.Waimai.Client
 {
 	class InvOutForm:Form{
@@ -506,7 +507,7 @@ namespace Taldaria.Waimai.Client
 			TrBindingSrc src0 = this.BindingSrcs[MainTable];
 			src0._allowRemove = true;
 			DataRowView rvw = (DataRowView)src0.AddNew();
-			rvw["state"] = 1;
+			rvw["state"] = (int)SEL_iobill_state.INIT;
 			src0.EndEdit();
 			
 			TrBindingSrc detSrc = BindingSrcs["inv_outline"];
@@ -547,7 +548,7 @@ namespace Taldaria.Waimai.Client
 			DataRowView rvCur = (DataRowView)src0.Current;
 			// Only slips still in state 1, the initial state, can be edited; any other state
 			// raises the shown message.
-			Exp.assertTrue(!(((int)rvCur["state"]) != 1),"单据不在[初始]状态，不能修改");
+			Exp.assertTrue((int)rvCur["state"] == (int)SEL_iobill_state.INIT,"单据不在[初始]状态，不能修改");
 
 			detSrc._allowRemove = true;
 			TrGridChild dCross = this._childGrids["inv_outline"];

@@ -458,7 +458,7 @@ namespace Taldaria.Waimai.Client
 				return;
 			}
 			string doc=getListPrtDoc("dlv_list.fmt");
-			PrintThread.DEFAULT.Print(1,doc);
+			PrintThread.DEFAULT.Print(PrintThread.TYPE_FORM,doc);
 		}
 		//--------------------------------------------------------
 		private void doListPreview()
@@ -579,7 +579,7 @@ namespace Taldaria.Waimai.Client
 				}
 				bool bLine=ClientConfig.DEFAULT.getConfig("print.line_out").Equals("true");
 				string doc=getPrintDoc("out_order.fmt",bLine);
-				PrintThread.DEFAULT.Print(1,doc);
+				PrintThread.DEFAULT.Print(PrintThread.TYPE_FORM,doc);
 			}
 
 			// Printer 2 uses its own format, line mode setting and printer type, independent of
@@ -594,7 +594,7 @@ namespace Taldaria.Waimai.Client
 				}
 				bool bLine=ClientConfig.DEFAULT.getConfig("print2.line_out").Equals("true");
 				string doc=getPrintDoc("out_order2.fmt",bLine);
-				PrintThread.DEFAULT.Print(2,doc);
+				PrintThread.DEFAULT.Print(PrintThread.TYPE_KITCH,doc);
 			}
 		}
 		//--------------------------------------------------------

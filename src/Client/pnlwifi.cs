@@ -38,7 +38,7 @@ namespace Taldaria.Waimai.Client
             // A missing or zero port falls back to 8811.
             int numPort = MyConvert.toInt32(port);
             if (numPort == 0) {
-                this.Port = 8811;
+                this.Port = ClientConfig.CFG_DEF_WIFI_PORT_SHORT;
             }
             else
             {
@@ -84,7 +84,7 @@ namespace Taldaria.Waimai.Client
             ClientConfig cfg = ClientConfig.DEFAULT;
             cfg.setConfig("callnum/wifi.enable", this.WifiEnable ? "true" : "false");
             cfg.setConfig("callnum/wifi.addr", this.Address);
-            if (this.Port == 0) { this.Port = 8811; }
+            if (this.Port == 0) { this.Port = ClientConfig.CFG_DEF_WIFI_PORT_SHORT; }
             cfg.setConfig("callnum/wifi.port", this.Port + "");
 
             AppServer aps = AppServer.DEFAULT;//应用服务器

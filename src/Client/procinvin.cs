@@ -6,6 +6,7 @@ namespace Taldaria.Waimai.Client{
 	using Taldaria.Client;
 	using Taldaria.Comm;
 	using Taldaria.Misc;
+	using Taldaria.Waimai.Model;
 
 	internal class InvInForm : Form{
 
@@ -490,7 +491,7 @@ namespace Taldaria.Waimai.Client{
 			DataRowView drOrder = (DataRowView)bindingOrder.AddNew();
 			// A new receipt starts in state 1, the initial state, the only state procUpdate
 			// accepts for editing.
-			drOrder["state"]=1;
+			drOrder["state"]=(int)SEL_iobill_state.INIT;
 			bindingOrder.EndEdit();
 			TrBindingSrc bindingDetail = this.BindingSrcs["inv_inline"];
 			bindingDetail._allowRemove = true;
@@ -533,7 +534,7 @@ namespace Taldaria.Waimai.Client{
 			TrBindingSrc bindingDetail = this.BindingSrcs["inv_inline"];
 			DataRowView drOrder = (DataRowView)bindingOrder.Current;
 			// Editing is refused unless the receipt is still in the initial state 1.
-			Exp.assertTrue((int)drOrder["state"] == 1, "单据不在[初始]状态，不能修改");
+			Exp.assertTrue((int)drOrder["state"] == (int)SEL_iobill_state.INIT, "单据不在[初始]状态，不能修改");
 			bindingDetail._allowRemove = true;
 			TrGridChild grdchild = this._childGrids["inv_inline"];
 			// The detail rows of the current receipt are reloaded before they are edited.
