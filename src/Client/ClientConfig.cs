@@ -178,7 +178,7 @@ namespace Taldaria.Waimai.Client
     /// </summary>
     private bool  initPorts()
     {
-      ModemMng  ModemMng = ModemMng.DEFAULT;
+      ModemMng  modemMng = ModemMng.DEFAULT;
       XmlConfigs  configsPorts = getXmlConfigs(CFG_MODEMDS, CFG_PORT);
       if (configsPorts == null) {
         // A missing section is created instead of being treated as an error.
@@ -195,7 +195,7 @@ namespace Taldaria.Waimai.Client
       List<ModemPort>  lst_Ports = new List<ModemPort>();
       bool  success = true;
       foreach (string  strName in l_strPorts) {
-        ModemPort  port = ModemMng.getPort(strName);
+        ModemPort  port = modemMng.getPort(strName);
         if (port == null) {
           success = false;
           break;
@@ -240,12 +240,12 @@ namespace Taldaria.Waimai.Client
 
     private bool  initTapi()
     {
-      CallDevMng  CallDevMng = CallDevMng.DEFAULT;
+      CallDevMng  callDevMng = CallDevMng.DEFAULT;
 
       string  callloc = getConfig(CFG_CALL_LOC);
       // The calling location is overridden only when one is configured.
       if (callloc.Length > 0) {
-        CallDevMng.CurrCallingLoc = callloc;
+        callDevMng.CurrCallingLoc = callloc;
       }
       XmlConfigs  configsModem = getXmlConfigs(CFG_MODEMDS, CFG_MODEM);
       if (configsModem == null) {
@@ -262,7 +262,7 @@ namespace Taldaria.Waimai.Client
       List<CallDev>  lst_Modems = new List<CallDev>();
       bool  success = true;
       foreach (string  strName in l_strModems) {
-        CallDev  modem = CallDevMng.getDevice(strName);
+        CallDev  modem = callDevMng.getDevice(strName);
         if (modem == null) {
           success = false;
           break;
@@ -324,7 +324,7 @@ namespace Taldaria.Waimai.Client
     /// </summary>
     public bool    initFixPhone()
     {
-      FixPhoneMng FixPhoneMng = FixPhoneMng.DEFAULT;
+      FixPhoneMng fixPhoneMng = FixPhoneMng.DEFAULT;
       XmlConfigs configs = getXmlConfigs(CFG_FIXPHONES, CFG_FIXPHONE);
       if (configs == null) {
         configs = newConfigs(CFG_FIXPHONES, CFG_PORT);
@@ -340,7 +340,7 @@ namespace Taldaria.Waimai.Client
       List<FixPhonePort> ports = new List<FixPhonePort>();
       bool success = true;
       foreach (string strName in names) {
-        FixPhonePort port = FixPhoneMng.getPort(strName);
+        FixPhonePort port = fixPhoneMng.getPort(strName);
         if (port == null) {
           success = false;
           break;
@@ -445,14 +445,14 @@ namespace Taldaria.Waimai.Client
       string  type = getConfig(CFG_PRINT_TYPE);
       switch (type) {
       case PRTTYPE_CHAR:
-        string  strP = getConfig(CFG_PRINT_PORT);
-        if (strP.Length == 0) {
+        string  strPort = getConfig(CFG_PRINT_PORT);
+        if (strPort.Length == 0) {
           return string.Empty;
         }
         break;
       case PRTTYPE_GRAPH:
-        string  strX = getConfig(CFG_PRINTER_NAME);
-        if (strX.Length == 0) {
+        string  strPrinter = getConfig(CFG_PRINTER_NAME);
+        if (strPrinter.Length == 0) {
           return string.Empty;
         }
         string  fontname = getConfig(CFG_PRINT_FONT_NAME);
@@ -475,14 +475,14 @@ namespace Taldaria.Waimai.Client
       string type = getConfig(CFG_PRINT2_TYPE);
       switch (type) {
       case PRTTYPE_CHAR:
-        string strP = getConfig(CFG_PRINT2_PORT);
-        if (strP.Length == 0) {
+        string strPort = getConfig(CFG_PRINT2_PORT);
+        if (strPort.Length == 0) {
           return string.Empty;
         }
         break;
       case PRTTYPE_GRAPH:
-        string strX = getConfig(CFG_PRINTER2_NAME);
-        if (strX.Length == 0) {
+        string strPrinter = getConfig(CFG_PRINTER2_NAME);
+        if (strPrinter.Length == 0) {
           return string.Empty;
         }
         string fontname = getConfig(CFG_PRINT2_FONT_NAME);

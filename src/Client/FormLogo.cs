@@ -414,7 +414,7 @@ namespace Taldaria.Waimai.Client
         }
 
         //清除指定LOGO
-        private void logClearClick(PictureBox picbox, string optname)
+        private void logoClearClick(PictureBox picbox, string optname)
         {
             try
             {
@@ -451,22 +451,22 @@ namespace Taldaria.Waimai.Client
 
         private void btnLogo1Clr_Click(object sender, EventArgs e)
         {
-            logClearClick(picLogo1, "opt_logo1");
+            logoClearClick(picLogo1, "opt_logo1");
         }
 
         private void btnLogo2Clr_Click(object sender, EventArgs e)
         {
-            logClearClick(picLogo2, "opt_logo2");
+            logoClearClick(picLogo2, "opt_logo2");
         }
 
         private void btnLogo3Clr_Click(object sender, EventArgs e)
         {
-            logClearClick(picLogo3, "opt_logo3");
+            logoClearClick(picLogo3, "opt_logo3");
         }
 
         private void btnLogo4Clr_Click(object sender, EventArgs e)
         {
-            logClearClick(picLogo4, "opt_logo4");
+            logoClearClick(picLogo4, "opt_logo4");
         }
 
 

@@ -43,18 +43,18 @@ namespace Taldaria.Waimai.Client
 		Label _lblDetail;
 		
 		public InvOutForm (){
-			this.Load += new EventHandler(InvInForm_Load);
-			this.FormClosed += new FormClosedEventHandler(InvInForm_FormClosed);
+			this.Load += new EventHandler(InvOutForm_Load);
+			this.FormClosed += new FormClosedEventHandler(InvOutForm_FormClosed);
 		}
 		/// <summary>
 		/// Clears the main form's DialogRunning flag that Load set, so the flag is true only while
 		/// this dialog is open.
 		/// </summary>
-		void InvInForm_FormClosed(object sender, FormClosedEventArgs e)
+		void InvOutForm_FormClosed(object sender, FormClosedEventArgs e)
 		{
 			((FormMain)_parent.MainForm).DialogRunning = false;
 		}
-		void InvInForm_Load(object sender, EventArgs e)
+		void InvOutForm_Load(object sender, EventArgs e)
 		{
 			((FormMain)_parent.MainForm).DialogRunning = true;
 		}
@@ -214,7 +214,7 @@ namespace Taldaria.Waimai.Client
 				this._spCnt.Panel2.Controls.Add(this._pnlDetail);
 			}
 			{
-				//入库单合计
+				//出库单合计
 				Label lblSum = new Label();
 				lblSum.Text = "数量";
 				lblSum.TextAlign = ContentAlignment.MiddleCenter;
@@ -247,17 +247,17 @@ namespace Taldaria.Waimai.Client
 				this._pnlSum1.Dock = DockStyle.Bottom;
 				this._pnlSum1.Height = 32;
 				
-				Panel pnlSum1_1 = new Panel();
-				pnlSum1_1.BorderStyle = BorderStyle.FixedSingle;
-				pnlSum1_1.Dock = DockStyle.Fill;
-				pnlSum1_1.Controls.Add(_pnlSum);
+				Panel pnlBase = new Panel();
+				pnlBase.BorderStyle = BorderStyle.FixedSingle;
+				pnlBase.Dock = DockStyle.Fill;
+				pnlBase.Controls.Add(_pnlSum);
 				
-				Panel pnlSum1_2 = new Panel();
-				pnlSum1_2.Height = 2;
-				pnlSum1_2.Dock = DockStyle.Top;
+				Panel pnlTop = new Panel();
+				pnlTop.Height = 2;
+				pnlTop.Dock = DockStyle.Top;
 				
-				this._pnlSum1.Controls.Add(pnlSum1_1);
-				this._pnlSum1.Controls.Add(pnlSum1_2);
+				this._pnlSum1.Controls.Add(pnlBase);
+				this._pnlSum1.Controls.Add(pnlTop);
 				
 				this._spCnt.Panel2.Controls.Add(_pnlSum1);
 			}
@@ -283,12 +283,12 @@ namespace Taldaria.Waimai.Client
 			this._pnlCtl.Controls.Add(btnOk,1,0);
 			this._pnlCtl.Controls.Add(btnCancel,3,0);
 			
-			this.KeyDown += new KeyEventHandler(InvInForm_KeyDown);
+			this.KeyDown += new KeyEventHandler(InvOutForm_KeyDown);
 			this.KeyPreview = true;
 			refreshSum();
 			// Restores the maximized state saved by saveWinState under the same config key;
 			// getConfig must return non-null for that key or Equals throws.
-			restWinState();
+			restoreWinState();
 			
 			//input remark
 			DataRow row1 = ((DataRowView)_srcOrder.Current).Row;
@@ -320,7 +320,7 @@ namespace Taldaria.Waimai.Client
 			refreshSum();
 		}
 		
-		void InvInForm_KeyDown(object sender, KeyEventArgs e)
+		void InvOutForm_KeyDown(object sender, KeyEventArgs e)
 		{
 			if (e.KeyCode ==Keys.F5){
 				// F5 and Esc act like the two buttons; KeyPreview lets the form see them before
@@ -381,11 +381,11 @@ namespace Taldaria.Waimai.Client
 			// in the dialog and can be resubmitted.
 			DataTable tbDetailNew = tbDetail.Copy();
 			
-			//入库单
+			//出库单
 			TrPackage pkg = new TrPackage(_parent.TranCode,_parent.CurrentFun);
 			pkg.TranDataSet.Tables.Add(tbTemp);
 			
-			//入库明细
+			//出库明细
 			pkg.TranDataSet.Tables.Add(tbDetailNew);
 			try{
 				TrPackage rtnPkg = ClientCtx.DEFAULT.CliComm.callTran(pkg);
@@ -471,11 +471,11 @@ namespace Taldaria.Waimai.Client
 		/// must be a non-null decimal, or the cast throws.
 		/// </summary>
 		public void refreshSum(){
-			decimal mum = 0.0M;
+			decimal sum = 0.0M;
 			foreach(DataRowView rv in this._srcDetail){
-				mum += (decimal)rv["qty"];
+				sum += (decimal)rv["qty"];
 			}
-			this._edtSum.Text = mum.ToString();
+			this._edtSum.Text = sum.ToString();
 		}
 		
 		protected void saveWinState(){
@@ -486,7 +486,7 @@ namespace Taldaria.Waimai.Client
 			}
 		}
 		
-		protected void restWinState(){
+		protected void restoreWinState(){
 			if (ClientConfig.DEFAULT.getConfig("winstate/invindlg.maxmize").Equals("true")){
 				WindowState = FormWindowState.Maximized;
 			}
@@ -504,11 +504,11 @@ namespace Taldaria.Waimai.Client
 		/// new slip starts with no lines.
 		/// </summary>
 		override public void procInsert(){	
-			TrBindingSrc src0 = this.BindingSrcs[MainTable];
-			src0._allowRemove = true;
-			DataRowView rvw = (DataRowView)src0.AddNew();
+			TrBindingSrc orderSrc = this.BindingSrcs[MainTable];
+			orderSrc._allowRemove = true;
+			DataRowView rvw = (DataRowView)orderSrc.AddNew();
 			rvw["state"] = (int)SEL_iobill_state.INIT;
-			src0.EndEdit();
+			orderSrc.EndEdit();
 			
 			TrBindingSrc detSrc = BindingSrcs["inv_outline"];
 			detSrc._allowRemove = true;
@@ -517,7 +517,7 @@ namespace Taldaria.Waimai.Client
 			tbDetail.AcceptChanges();
 			
 			InvOutForm dlg = new InvOutForm();
-			dlg.Init(this,src0,detSrc);
+			dlg.Init(this,orderSrc,detSrc);
 			dlg.MinimumSize = new Size(800,600);
 			// SplitterDistance is set after Init, since Init creates the split container.
 			dlg._spCnt.SplitterDistance = 400;
@@ -531,33 +531,33 @@ namespace Taldaria.Waimai.Client
 			// A cancelled insert removes the header row added above; _allowRemove must still be
 			// true here for that.
 			if (rtn.Equals("cancel")) {
-				src0.RemoveCurrent();
+				orderSrc.RemoveCurrent();
 			}
 
 			// Removing rows is allowed only while the dialog is open; afterwards removal and the
 			// child grid's delete button are turned off again.
 			detSrc._allowRemove = false;
-			src0._allowRemove = false;
-			TrGridChild dCross = this._childGrids["inv_outline"];
-			dCross.InnerNavigator.DeleteItem.Enabled = false;
+			orderSrc._allowRemove = false;
+			TrGridChild childGrid = this._childGrids["inv_outline"];
+			childGrid.InnerNavigator.DeleteItem.Enabled = false;
 		}
 		
 		override public void procUpdate(){
-			TrBindingSrc src0 = this.BindingSrcs[MainTable];
+			TrBindingSrc orderSrc = this.BindingSrcs[MainTable];
 			TrBindingSrc detSrc = this.BindingSrcs["inv_outline"];
-			DataRowView rvCur = (DataRowView)src0.Current;
+			DataRowView rvCur = (DataRowView)orderSrc.Current;
 			// Only slips still in state 1, the initial state, can be edited; any other state
 			// raises the shown message.
 			Exp.assertTrue((int)rvCur["state"] == (int)SEL_iobill_state.INIT,"单据不在[初始]状态，不能修改");
 
 			detSrc._allowRemove = true;
-			TrGridChild dCross = this._childGrids["inv_outline"];
+			TrGridChild childGrid = this._childGrids["inv_outline"];
 			
 			// Reloads the detail lines of the current slip before they are bound into the dialog.
-			dCross.refreshData();
+			childGrid.refreshData();
 
 			InvOutForm dlg = new InvOutForm();
-			dlg.Init(this,src0,detSrc);
+			dlg.Init(this,orderSrc,detSrc);
 			dlg.MinimumSize = new Size(800,600);
 			dlg._spCnt.SplitterDistance = 400;
 			
@@ -569,13 +569,13 @@ namespace Taldaria.Waimai.Client
 			// A cancelled edit drops the unsaved remark and reloads the saved lines.
 			if (rtn.Equals("cancel")) {
 				rvCur.Row.RejectChanges();
-				dCross.refreshData();
+				childGrid.refreshData();
 			}
 			
 			detSrc._allowRemove = false;
 			
 			
-			dCross.InnerNavigator.DeleteItem.Enabled = false;
+			childGrid.InnerNavigator.DeleteItem.Enabled = false;
 		}
 	}
 }

@@ -88,13 +88,13 @@ namespace Taldaria.Waimai.Client
         /// </summary>
         public void refreshDev()
         {
-            ModemMng modeMng = ModemMng.DEFAULT;
+            ModemMng modemMng = ModemMng.DEFAULT;
 
             foreach (DataRow r in _tbDev.Rows)
             {
                 {
                     string sName = (string)r["name"];
-                    ModemPort port = modeMng.getPort(sName);
+                    ModemPort port = modemMng.getPort(sName);
                     Exp.assertNotNull(port,string.Format("找不到端口：{0}",r["name"]));
                     r["status"] = port.Bound ? "已绑定" : "未绑定";
                     r["operate"] = port.Bound ? "取消绑定" : "绑定";

@@ -14,7 +14,7 @@ namespace Taldaria.Waimai.Client
         public const string TB_CLIENT = "client";
         public const string COL_ADDR = "addr";
 
-        private System.Data.DataTable _tbDev;
+        private System.Data.DataTable _tbClient;
         private BindingSource _bindSrc;
 
         protected override void Dispose(bool disposing)

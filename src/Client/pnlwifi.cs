@@ -46,11 +46,11 @@ namespace Taldaria.Waimai.Client
             }
 
             //绑定客户端连接列表Binding
-            _tbDev = new DataTable(TB_CLIENT);
+            _tbClient = new DataTable(TB_CLIENT);
             DataColumn cAddr = new DataColumn(COL_ADDR, typeof(string));
             cAddr.Caption = "客户端地址";
-            _tbDev.Columns.Add(cAddr);
-            this._bindSrc = new BindingSource(this._tbDev, "");
+            _tbClient.Columns.Add(cAddr);
+            this._bindSrc = new BindingSource(this._tbClient, "");
             // The designer column is bound to COL_ADDR through DataPropertyName; turning off
             // auto-generation prevents a second copy.
             dgvClient.AutoGenerateColumns = false;
@@ -61,7 +61,7 @@ namespace Taldaria.Waimai.Client
 
         private void RefreshList() {
             // Cleared first, so a stopped server shows an empty list instead of old entries.
-            this._tbDev.Rows.Clear();
+            this._tbClient.Rows.Clear();
 
             AppServer aps = AppServer.DEFAULT;//应用服务器
             if (!aps.IsRunning) { return; }
@@ -69,12 +69,12 @@ namespace Taldaria.Waimai.Client
             List<string> list = aps.getClientList();
             foreach (string addr in list)
             {
-                DataRow row = _tbDev.NewRow();
+                DataRow row = _tbClient.NewRow();
                 row[COL_ADDR] = addr;
-                _tbDev.Rows.Add(row);
+                _tbClient.Rows.Add(row);
             }
             // Marks the rows as unchanged, since they only mirror the server's current state.
-            this._tbDev.AcceptChanges();
+            this._tbClient.AcceptChanges();
         }
 
         /// <summary>

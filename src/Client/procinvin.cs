@@ -271,7 +271,7 @@ namespace Taldaria.Waimai.Client{
 			this.KeyDown +=new KeyEventHandler(InvInForm_KeyDown);
 			KeyPreview = true;
 			refreshSum();
-			restWinState();
+			restoreWinState();
 			DataRow dr1 = ((DataRowView)_srcOrder.Current).Row;
 			StrRemark =dr1["remark"].ToString();
 		}
@@ -467,7 +467,7 @@ namespace Taldaria.Waimai.Client{
 
 		}
 
-		protected void restWinState()
+		protected void restoreWinState()
 		{
 			// The maximized state is kept in client config and restored when the dialog opens.
 			if(ClientConfig.DEFAULT.getConfig("winstate/invindlg.maxmize").Equals("true"))

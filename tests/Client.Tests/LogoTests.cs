@@ -54,7 +54,7 @@ namespace Client.Tests
                 Assert.Equal(name, ClientCtx.DEFAULT.PropSysInfo["opt_logo1"]);
 
                 Dialogs.Answer(DialogResult.OK);
-                Dialogs.Call(new FormLogo(), "logClearClick", new PictureBox(), "opt_logo1");
+                Dialogs.Call(new FormLogo(), "logoClearClick", new PictureBox(), "opt_logo1");
                 Assert.Equal("", serverLogo("opt_logo1"));
                 Assert.Equal("", ClientCtx.DEFAULT.PropSysInfo["opt_logo1"]);
             }
